@@ -1,0 +1,114 @@
+using Windows.ApplicationModel;
+using Windows.ApplicationModel.Core;
+using Windows.Foundation;
+using Windows.UI.Core;
+using Windows.UI.Popups;
+using TelvoVan.Universal.WinPhone.WinRT.Core;
+using TelvoVan.Universal.WinPhone.WinRT.Interstitials.Core;
+using TelvoVan.Universal.WinPhone.WinRT.Models;
+using Windows.UI.Xaml.Media.Imaging;
+using Windows.UI.Xaml.Controls;
+using Windows.UI.Xaml;
+
+namespace TelvoVan.Universal.Controls.WinPhone.XAML
+{
+    public static class TelvoVanClient
+    {
+        #region Private static fields
+        internal const string ControlVersion = "9.0.0.5";
+        internal static bool IsInitialized = false;
+        internal static bool IsInterstitialShowing = false;
+        private const string DevPlatform = "UWPXAML";
+        private static InterstitialInstallationInfo installationInfo;
+        private static InterstitialControlSettings controlSettings;
+        private static string appKey;
+        #endregion
+
+        #region Internal static properties
+        internal static InterstitialInstallationInfo InstallationInfo
+        {
+            get { return installationInfo; }
+            private set { installationInfo = value; }
+        }
+
+        internal static string AppKey
+        {
+            get { return appKey; }
+            set { appKey = value; }
+        }
+        #endregion
+
+        #region Public API
+        /// <summary>Initializes the TelvoVan control.</summary>
+        /// <param name="appKey">Unique key for your app.</param>
+        public static void Initialize(string appKey)
+        {
+            // Initialize can run more than once; each call replaces the key and builds a fresh
+            // network manager, but the saved flag stops a second report.
+            IsInitialized = true;
+            AppKey = appKey;
+            ReportInstallation(AppKey);
+        }
+        #endregion
+
+        #region Private API
+        private static void ReportInstallation(string appKey)
+        {
+            //initialize network manager
+            InterstitialNetworkManager networkManager = new InterstitialNetworkManager();
+            // Screen details must be on the manager before ReportInstallation sends the log.
+            SetWPScreenInformation(ref networkManager);
+            networkManager.InstallationLogCompleted += networkManager_InstallationLogCompleted;
+            //get settings
+            controlSettings = InterstitialSettingsManager.GetSettings("8.1.0.0", false);
+            // The settings hold the installation id; it is formatted as 32 hex digits with no
+            // hyphens ("N") before going into the installation info.
+            InstallationInfo = InterstitialSettingsManager.GetInstallationInfo(controlSettings.InstallationId.ToString("N"), DevPlatform, ControlVersion);
+            //report install
+            networkManager.InstallationInfo = InstallationInfo;
+            // Only a never-set flag triggers a report, so the installation is sent at most once
+            // per saved settings; a stored false also counts as reported.
+            if (!controlSettings.IsInstallationReported.HasValue)
+            {
+                networkManager.ReportInstallation(appKey);
+            }
+        }
+
+        private static void networkManager_InstallationLogCompleted(object sender, object e)
+        {
+            // A failure to save is swallowed, which leaves the flag true in memory only, so the
+            // next start reports again.
+            try
+            {
+                // The flag is set only when the network manager signals completion, so a report
+                // that never completes is tried again on the next start.
+                controlSettings.IsInstallationReported = true;
+                InterstitialSettingsManager.SaveSettings(controlSettings);
+            }
+            catch
+            { }
+        }
+
+        private static void SetWPScreenInformation(ref InterstitialNetworkManager networkManager)
+        {
+            if (networkManager == null) return;
+            // Details already present are kept, so this never overwrites them.
+            if (networkManager.ScreenInformation != null) return;
+
+            // Window.Current must exist here, so Initialize has to run on a UI thread with an
+            // active window.
+            var bounds = Window.Current.Bounds;
+            var RawPixelsPerViewPixel = Windows.Graphics.Display.DisplayInformation.GetForCurrentView().RawPixelsPerViewPixel;
+            ScreenInformation screenInformation = new ScreenInformation
+            {
+                Diagonal = ScreenHelper.GetDiagonal(bounds, RawPixelsPerViewPixel),
+                DPI = ScreenHelper.GetDPI(bounds, RawPixelsPerViewPixel),
+                Width = ScreenHelper.GetWidth(bounds, RawPixelsPerViewPixel),
+                Height = ScreenHelper.GetHeight(bounds, RawPixelsPerViewPixel),
+                ResolutionScale = (int)Windows.Graphics.Display.DisplayInformation.GetForCurrentView().ResolutionScale
+            };
+            networkManager.ScreenInformation = screenInformation;
+        }
+        #endregion
+    }
+}

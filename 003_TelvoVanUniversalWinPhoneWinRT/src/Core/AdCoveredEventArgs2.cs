@@ -1,0 +1,21 @@
+using System.Runtime.InteropServices;
+using Windows.Foundation.Metadata;
+using Windows.UI.Xaml;
+
+namespace TelvoVan.Universal.WinPhone.WinRT.Core
+{
+    [MarshalingBehaviorAttribute(MarshalingType.Agile)]
+    [ThreadingAttribute(ThreadingModel.Both)]
+    [VersionAttribute(150994949u)]
+    [Activatable(typeof(IAdCoveredEventArgsFactory), 150994949u)]
+    internal sealed partial class AdCoveredEventArgs2 : IAdCoveredEventArgsClass
+    {
+        /// <summary>
+        /// Carries the element found covering the ad control.
+        /// </summary>
+        public AdCoveredEventArgs2([In] FrameworkElement culpritElement)
+        {
+            this.CulpritElement = culpritElement;
+        }
+    }
+}

@@ -1,0 +1,15 @@
+using System.Runtime.InteropServices;
+
+namespace TelvoVan.Universal.WinPhone.WinRT.Models
+{
+    internal sealed partial class InterstitialAdClickEventArgs2
+    {
+        /// <summary>
+        /// Event data for a clicked interstitial ad.
+        /// </summary>
+        public InterstitialAdClickEventArgs2([In] InterstitialAdInfo2 ad)
+        {
+            Ad = ad;
+        }
+    }
+}

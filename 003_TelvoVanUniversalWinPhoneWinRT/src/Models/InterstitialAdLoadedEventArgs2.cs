@@ -1,0 +1,15 @@
+using System.Runtime.InteropServices;
+
+namespace TelvoVan.Universal.WinPhone.WinRT.Models
+{
+    internal sealed partial class InterstitialAdLoadedEventArgs2
+    {
+        /// <summary>
+        /// Event data carrying the newly loaded interstitial ad.
+        /// </summary>
+        public InterstitialAdLoadedEventArgs2([In] InterstitialAdInfo2 newAd)
+        {
+            NewAd = newAd;
+        }
+    }
+}

@@ -1,0 +1,16 @@
+using System;
+using System.Runtime.InteropServices;
+
+namespace TelvoVan.Universal.WinPhone.WinRT.Models
+{
+    internal sealed partial class InterstitialAdLoadingErrorEventArgs2
+    {
+        /// <summary>
+        /// Event data carrying the exception raised while loading an interstitial ad.
+        /// </summary>
+        public InterstitialAdLoadingErrorEventArgs2([In] System.Exception error)
+        {
+            Error = error;
+        }
+    }
+}

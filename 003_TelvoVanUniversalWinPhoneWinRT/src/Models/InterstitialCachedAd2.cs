@@ -1,0 +1,12 @@
+using Windows.UI.Xaml.Media.Imaging;
+
+namespace TelvoVan.Universal.WinPhone.WinRT.Models
+{
+    /// <summary>
+    /// An interstitial ad held in the cache.
+    /// </summary>
+    internal sealed class InterstitialCachedAd2
+    {
+
+    }
+}
