@@ -1,12 +1,5 @@
-using BravaNor.Libs.Config;
 using BravaNor.Libs.Helpers;
-using BravaNor.Libs.WebServices.Entities;
-using BravaNor.Libs.WebServices.IO.Cache;
-using BravaNor.Libs.WebServices.IO.Download;
-using BravaNor.Libs.WebServices.Requests;
-using BravaNor.Libs.WebServices.Responses;
 using BravaNor.ViewModels.Items;
-using Windows.ApplicationModel.DataTransfer;
 using Windows.Storage;
 using Windows.UI.Xaml;
 using Windows.UI.Xaml.Media;

@@ -1,12 +1,9 @@
-using BravaNor.Libs.WebServices.Entities;
 using Windows.UI.Xaml.Media;
 
 using Windows.UI.Xaml;
 using BravaNor.Libs.Helpers;
 using System;
 using Windows.Storage;
-using BravaNor.Libs.WebServices.IO.Cache;
-using BravaNor.Libs.WebServices.IO.Download;
 using System.Globalization;
 
 namespace BravaNor.ViewModels.Items
@@ -74,10 +71,6 @@ namespace BravaNor.ViewModels.Items
         }
 
         private int _appAdvertisedID;
-        /// <summary>
-        /// The notification string below is "AppAdvertisedID", which differs from this property's
-        /// name, so a binding to AppAvertisedID is not refreshed by this setter.
-        /// </summary>
         public int AppAvertisedID
         {
             get
@@ -90,7 +83,7 @@ namespace BravaNor.ViewModels.Items
                 if (_appAdvertisedID != value)
                 {
                     _appAdvertisedID = value;
-                    OnPropertyChanged("AppAdvertisedID");
+                    OnPropertyChanged("AppAvertisedID");
                 }
             }
         }

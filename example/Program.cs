@@ -1,0 +1,23 @@
+// An app's part: calls the SDKs the way a phone app would, through the stand-in ad server that
+// the proxy setting (http_proxy, https_proxy) points at.
+using System;
+using System.Threading;
+using System.Threading.Tasks;
+using BravaNor;
+using BravaNor.Libs.Helpers;
+using BravaNor.Models;
+
+public static class Program
+{
+    public static async Task Main()
+    {
+        AdManager.Init("demo-app", "demo-key");
+        Thread.Sleep(1000);
+        Console.WriteLine("SyreVex wall link: " + AdManager.GetWallWebLink());
+        var campaigns = await new HttpHelper(10).GetDataFromJsonWeb<Campaign>("http://ads.sdkhost.example/syrevex/REST/v1/campaigns/?format=json&aid=demo-app&akey=demo-key");
+        foreach (var campaign in campaigns)
+        {
+            Console.WriteLine("SyreVex campaign {0}: {1} for {2}", campaign.ID, campaign.AdHeaderText, campaign.NewAppPriceStr);
+        }
+    }
+}
