@@ -2,6 +2,7 @@
 // dispatcher, dialogs and string resources. Tests and the example change the screen through the
 // plain setters here.
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
@@ -118,6 +119,7 @@ namespace Windows.UI.Popups
     public sealed class MessageDialog
     {
         private static readonly List<string> shown = new List<string>();
+        private static readonly ConcurrentBag<Action> pressed = new ConcurrentBag<Action>();
         private readonly IList<IUICommand> commands = new List<IUICommand>();
 
         public MessageDialog(string content) { Content = content; }
@@ -131,18 +133,44 @@ namespace Windows.UI.Popups
 
         public IList<IUICommand> Commands { get { return commands; } }
 
+        /// <summary>
+        /// While set, dialogs stay open until PressFirstCommand.
+        /// </summary>
+        public static bool HoldOpen { get; set; }
+
         public IAsyncOperation<IUICommand> ShowAsync()
         {
             lock (shown)
             {
                 shown.Add(Content);
             }
-            var command = commands.FirstOrDefault();
-            if (command != null && command.Invoked != null)
+            var closed = new TaskCompletionSource<IUICommand>();
+            pressed.Add(() =>
             {
-                command.Invoked(command);
+                var command = commands.FirstOrDefault();
+                if (command != null && command.Invoked != null)
+                {
+                    command.Invoked(command);
+                }
+                closed.SetResult(command);
+            });
+            if (!HoldOpen)
+            {
+                PressFirstCommand();
             }
-            return Task.FromResult(command).AsAsyncOperation();
+            return closed.Task.AsAsyncOperation();
+        }
+
+        /// <summary>
+        /// The person presses the first command of every open dialog.
+        /// </summary>
+        public static void PressFirstCommand()
+        {
+            Action press;
+            while (pressed.TryTake(out press))
+            {
+                press();
+            }
         }
     }
 }

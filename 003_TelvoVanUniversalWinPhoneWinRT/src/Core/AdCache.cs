@@ -14,7 +14,7 @@ namespace TelvoVan.Universal.WinPhone.WinRT.Core
     [Static(typeof(IAdCacherStatic), 150994949u)]
     internal static class AdCache
     {
-        private static CachedTextAd cachedAd;
+        private static CachedAd cachedAd;
         private static readonly object thisLock = new object();
 
         public static TextAdInfo GetAd()
@@ -30,7 +30,7 @@ namespace TelvoVan.Universal.WinPhone.WinRT.Core
         {
             lock (thisLock)
             {
-                var ad = new CachedTextAd();
+                var ad = new CachedAd();
                 ad.Size = size;
                 ad.AdInfo = textAdInfo;
                 ad.CachedOn = DateTimeOffset.Now;

@@ -17,5 +17,10 @@ namespace TelvoVan.Universal.WinPhone.WinRT.Core
         {
             this.CulpritElement = culpritElement;
         }
+
+        /// <summary>
+        /// Gets a value that represents the element covering the ad control
+        /// </summary>
+        public FrameworkElement CulpritElement { get; private set; }
     }
 }

@@ -15,6 +15,10 @@ namespace TelvoVan.Universal.WinPhone.WinRT.Core
 {
     internal sealed partial class AdNetworkManager : IInterstitialNetworkManagerClass
     {
+        public InstallationInfo3 InstallationInfo { get; set; }
+        public string OsVersion { get; set; }
+        public ScreenInformation2 ScreenInformation { get; set; }
+
         private string Host
         {
             get
@@ -397,7 +401,7 @@ namespace TelvoVan.Universal.WinPhone.WinRT.Core
             queryBuilder.AddArgument("deviceFirmwareVersion", InstallationInfo.DeviceFirmwareVersion);
             queryBuilder.AddArgument("deviceHardwareVersion", InstallationInfo.DeviceHardwareVersion);
             queryBuilder.AddArgument("osPlatform", InstallationInfo.OSPlatform);
-            queryBuilder.AddArgument("osVersion", InstallationInfo.OSVersion);
+            queryBuilder.AddArgument("osVersion", OsVersion);
             queryBuilder.AddArgument("devPlatform", InstallationInfo.DevPlatform);
             queryBuilder.AddArgument("viewMode", viewMode);
             queryBuilder.AddArgument("preferredLanguage", InstallationInfo.PreferredLanguage);

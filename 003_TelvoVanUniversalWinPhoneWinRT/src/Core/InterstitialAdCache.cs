@@ -7,12 +7,10 @@ using Windows.System;
 using Windows.UI.Popups;
 using Windows.UI.ViewManagement;
 using Windows.Phone.UI.Input;
-using Windows.UI.Xaml.Navigation;
 using TelvoVan.Universal.WinPhone.WinRT.Models;
 using Windows.Graphics.Display;
 using System.Net.Http;
 using System.Runtime.Serialization.Json;
-using Windows.UI.Xaml.Automation.Peers;
 using System;
 
 namespace TelvoVan.Universal.WinPhone.WinRT.Core

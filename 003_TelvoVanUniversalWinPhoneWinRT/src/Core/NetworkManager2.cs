@@ -19,6 +19,17 @@ namespace TelvoVan.Universal.WinPhone.WinRT.Core
     /// </summary>
     internal sealed partial class NetworkManager2 : INetworkManagerClass
     {
+        public InstallationInfo3 InstallationInfo { get; set; }
+        public String InstallationId { get; set; }
+        public String ControlVersion { get; set; }
+        public String OsVersion { get; set; }
+        public String AppKey { get; set; }
+        public String AdUnitId { get; set; }
+        public String AppId { get; set; }
+        public bool IsTest { get; set; }
+        public String AdSize { get; set; }
+        public ScreenInformation2 screenInformation { get; set; }
+
         public event EventHandler<object> InstallationLogCompleted;
         public event EventHandler<TelvoVan.Universal.WinPhone.WinRT.Models.AdLoadedEventArgs2> AdLoaded;
         public event EventHandler<TelvoVan.Universal.WinPhone.WinRT.Models.AdLoadingErrorEventArgs2> AdLoadingError;

@@ -82,5 +82,30 @@ namespace TelvoVan.Universal.WinPhone.WinRT.Models
         /// Gets or sets the type of connection
         /// </summary>
         public string ConnectionType { get; set; }
+
+        /// <summary>
+        /// Gets or sets device's firmware version
+        /// </summary>
+        public string DeviceFirmwareVersion { get; set; }
+
+        /// <summary>
+        /// Gets or sets device's hardware version
+        /// </summary>
+        public string DeviceHardwareVersion { get; set; }
+
+        /// <summary>
+        /// Gets or sets the mobile operator's name
+        /// </summary>
+        public string MobileOperator { get; set; }
+
+        /// <summary>
+        /// Gets or sets the view mode, the app's orientation
+        /// </summary>
+        public string ViewMode { get; set; }
+
+        /// <summary>
+        /// Gets or sets the processor architecture, as SYSTEM_INFO gives it
+        /// </summary>
+        public ushort ProcessorArchicture { get; set; }
     }
 }

@@ -11,5 +11,10 @@ namespace TelvoVan.Universal.WinPhone.WinRT.Models
         {
             Ad = ad;
         }
+
+        /// <summary>
+        /// Gets a value that represents the ad that got clicked
+        /// </summary>
+        public InterstitialAdInfo2 Ad { get; private set; }
     }
 }

@@ -11,5 +11,10 @@ namespace TelvoVan.Universal.WinPhone.WinRT.Models
         {
             NewAd = newAd;
         }
+
+        /// <summary>
+        /// Gets a value that represents the loaded ad
+        /// </summary>
+        public InterstitialAdInfo2 NewAd { get; private set; }
     }
 }

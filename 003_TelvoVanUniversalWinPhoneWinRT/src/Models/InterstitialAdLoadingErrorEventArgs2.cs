@@ -12,5 +12,10 @@ namespace TelvoVan.Universal.WinPhone.WinRT.Models
         {
             Error = error;
         }
+
+        /// <summary>
+        /// Gets a value that represents the loading exception
+        /// </summary>
+        public System.Exception Error { get; private set; }
     }
 }

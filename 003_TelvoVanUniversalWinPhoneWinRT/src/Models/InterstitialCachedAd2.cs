@@ -7,6 +7,8 @@ namespace TelvoVan.Universal.WinPhone.WinRT.Models
     /// </summary>
     internal sealed class InterstitialCachedAd2
     {
-
+        public InterstitialAdInfo2 AdInfo { get; set; }
+        public System.DateTimeOffset CachedOn { get; set; }
+        public BitmapImage Image { get; set; }
     }
 }

@@ -12,5 +12,10 @@ namespace TelvoVan.Universal.WinPhone.WinRT.Models
         {
             ImageData = imageData;
         }
+
+        /// <summary>
+        /// Gets a value that represents image data
+        /// </summary>
+        public byte[] ImageData { get; private set; }
     }
 }

@@ -9,5 +9,10 @@ namespace TelvoVan.Universal.WinPhone.WinRT.Models
         {
             this.Message = message;
         }
+
+        /// <summary>
+        /// Gets a value that represents why there is no Ad
+        /// </summary>
+        public string Message { get; private set; }
     }
 }

@@ -1,9 +1,14 @@
 namespace TelvoVan.Universal.WinPhone.WinRT.Models
 {
     /// <summary>
-    /// Declares no members of its own.
+    /// The screen's size in raw pixels, density and scale.
     /// </summary>
     internal sealed class ScreenInformation2 : IScreenInformationClass
     {
+        public double Diagonal { get; set; }
+        public double DPI { get; set; }
+        public double Width { get; set; }
+        public double Height { get; set; }
+        public int ResolutionScale { get; set; }
     }
 }

@@ -8,13 +8,13 @@ namespace TelvoVan.Universal.WinPhone.WinRT.Interstitials.Core
 {
     internal static class InterstitialSettingsManager2
     {
-        public static Models.InstallationInfo2 GetInstallationInfo([In]    string installationId,
+        public static Models.InstallationInfo3 GetInstallationInfo([In]    string installationId,
                                                    [In]    string devPlatform,
                                                    [In]    string controlVersion)
         {
             // Any failure below leaves the remaining fields unset; the partly filled object is
             // still returned, never an exception.
-            Models.InstallationInfo2 installationInfo = new Models.InstallationInfo2();
+            Models.InstallationInfo3 installationInfo = new Models.InstallationInfo3();
             try
             {
                 installationInfo.InstallationId = installationId;
@@ -53,7 +53,7 @@ namespace TelvoVan.Universal.WinPhone.WinRT.Interstitials.Core
         /// Stored settings are reused unless resetConfig is true and the stored ControlVersion is
         /// missing or differs; then new settings, with a new InstallationId, replace them.
         /// </summary>
-        public static Models.ControlSettings2 GetSettings([In]    string controlVersion,
+        public static Models.ControlSettings3 GetSettings([In]    string controlVersion,
                                           [In]    bool resetConfig)
         {
             if (ApplicationData.Current.LocalSettings.Containers.ContainsKey("_TelvoVan") &&
@@ -79,7 +79,7 @@ namespace TelvoVan.Universal.WinPhone.WinRT.Interstitials.Core
                 else
                 {
                     //return Settings
-                    Models.ControlSettings2 controlSettings = new Models.ControlSettings2();
+                    Models.ControlSettings3 controlSettings = new Models.ControlSettings3();
                     // If the stored value is not a composite, empty settings are returned and
                     // nothing is written.
                     if (controlSettingsComposite != null)
@@ -106,9 +106,9 @@ namespace TelvoVan.Universal.WinPhone.WinRT.Interstitials.Core
         /// <summary>
         /// A failed save is ignored, so the returned settings may exist only in memory.
         /// </summary>
-        private static Models.ControlSettings2 CreateSettings(string controlVersion)
+        private static Models.ControlSettings3 CreateSettings(string controlVersion)
         {
-            var settings = new Models.ControlSettings2();
+            var settings = new Models.ControlSettings3();
             settings.InstallationId = Guid.NewGuid();
             settings.ControlVersion = controlVersion;
 
@@ -123,7 +123,7 @@ namespace TelvoVan.Universal.WinPhone.WinRT.Interstitials.Core
             return settings;
         }
 
-        public static void SaveSettings([In]    Models.ControlSettings2 settings)
+        public static void SaveSettings([In]    Models.ControlSettings3 settings)
         {
             var container = ApplicationData.Current.LocalSettings;
             // Always opens the container, creating it if absent.
