@@ -23,7 +23,7 @@ namespace Tests
 {
     public class TelvoVanCoreTests
     {
-        internal static readonly byte[] Png = Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAAIAAAADCAYAAAC56t6BAAAAEUlEQVR4nGNgYPj/H4IZGBgAKfgF+2tjvCMAAAAASUVORK5CYII=");
+        internal static readonly byte[] Png = Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAAIAAAADCAIAAAA2iEnWAAAAEElEQVR4nGP4z8AARAwoFABE0AX7pM/egAAAAABJRU5ErkJggg==");
 
         internal static Dictionary<string, object> TextAd(int id, string adType = "Text")
         {

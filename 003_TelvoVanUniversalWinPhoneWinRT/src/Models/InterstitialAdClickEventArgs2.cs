@@ -2,7 +2,7 @@ using System.Runtime.InteropServices;
 
 namespace TelvoVan.Universal.WinPhone.WinRT.Models
 {
-    internal sealed partial class InterstitialAdClickEventArgs2
+    public sealed partial class InterstitialAdClickEventArgs2
     {
         /// <summary>
         /// Event data for a clicked interstitial ad.

@@ -2,7 +2,7 @@ using System.Runtime.InteropServices;
 
 namespace TelvoVan.Universal.WinPhone.WinRT.Models
 {
-    internal sealed partial class InterstitialAdLoadedEventArgs2
+    public sealed partial class InterstitialAdLoadedEventArgs2
     {
         /// <summary>
         /// Event data carrying the newly loaded interstitial ad.

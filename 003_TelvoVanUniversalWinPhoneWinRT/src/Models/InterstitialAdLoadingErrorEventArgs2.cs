@@ -3,7 +3,7 @@ using System.Runtime.InteropServices;
 
 namespace TelvoVan.Universal.WinPhone.WinRT.Models
 {
-    internal sealed partial class InterstitialAdLoadingErrorEventArgs2
+    public sealed partial class InterstitialAdLoadingErrorEventArgs2
     {
         /// <summary>
         /// Event data carrying the exception raised while loading an interstitial ad.

@@ -1,6 +1,6 @@
 namespace TelvoVan.Universal.WinPhone.WinRT.Models
 {
-    internal sealed partial class NoAdEventArgs2 : INoAdEventArgsClass
+    public sealed partial class NoAdEventArgs2 : INoAdEventArgsClass
     {
         /// <summary>
         /// Stores the message exactly as given, including null or empty text.

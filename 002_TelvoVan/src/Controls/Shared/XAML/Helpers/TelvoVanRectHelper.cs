@@ -9,7 +9,7 @@ namespace TelvoVan.Controls.Shared.XAML.Helpers
         /// comparisons. Example: for an inner rect at (0,0) of 100x50, the outer X must be below
         /// 10, Y below 5, the right edge above 90 and the bottom above 45.
         /// </summary>
-        public static bool IsRectInsideRectApprox(Rect outerRectangle, Rect innerRectangle)
+        public static bool IsRectInsideRectApprox(this Rect outerRectangle, Rect innerRectangle)
         {
             if (outerRectangle.X < innerRectangle.X + (innerRectangle.Width * 0.1d) &&
                 outerRectangle.Y < innerRectangle.Y + (innerRectangle.Height * 0.1d) &&

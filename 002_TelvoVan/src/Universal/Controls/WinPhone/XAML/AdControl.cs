@@ -9,7 +9,6 @@ using Windows.UI.Xaml.Media;
 using Windows.UI.Xaml.Media.Animation;
 using Windows.UI.Xaml.Media.Imaging;
 using Windows.UI.Xaml.Input;
-using Windows.UI.Xaml.Markup;
 using Windows.ApplicationModel;
 using TelvoVan.Universal.WinPhone.WinRT.Core;
 using TelvoVan.Universal.WinPhone.WinRT.Models;
@@ -62,27 +61,27 @@ namespace TelvoVan.Universal.Controls.WinPhone.XAML
         /// <summary>
         /// Notifies about the covered state of the control
         /// </summary>
-        public event EventHandler<AdCoveredEventArgs> AdCovered;
+        public event EventHandler<AdCoveredEventArgs2> AdCovered;
 
         /// <summary>
         /// Notifies when there is no ad
         /// </summary>
-        public event EventHandler<NoAdEventArgs> NoAd;
+        public event EventHandler<NoAdEventArgs2> NoAd;
 
         /// <summary>
         /// Notifies when an ad loaded
         /// </summary>
-        public event EventHandler<AdLoadedEventArgs> AdLoaded;
+        public event EventHandler<AdLoadedEventArgs2> AdLoaded;
 
         /// <summary>
         /// Notifies when an error occured during the loading
         /// </summary>
-        public event EventHandler<AdLoadingErrorEventArgs> AdLoadingError;
+        public event EventHandler<AdLoadingErrorEventArgs2> AdLoadingError;
 
         /// <summary>
         /// Notifies when an ad got clicked
         /// </summary>
-        public event EventHandler<AdClickEventArgs> AdClick;
+        public event EventHandler<AdClickEventArgs2> AdClick;
 
         #region Public properties
         public bool CollapseOnError
@@ -131,13 +130,13 @@ namespace TelvoVan.Universal.Controls.WinPhone.XAML
         #region Private fields
         private bool CachedAdUsed;
 
-        private ControlSettings controlSettings;
-        private readonly NetworkManager networkManager;
-        private readonly ActionManager actionManager;
+        private ControlSettings3 controlSettings;
+        private readonly NetworkManager2 networkManager;
+        private readonly ActionManager2 actionManager;
 
-        private InstallationInfo installationInfo;
-        private AdInfo currentAdInfo;
-        private AdInfo nextAdInfo;
+        private InstallationInfo3 installationInfo;
+        private TextAdInfo currentAdInfo;
+        private TextAdInfo nextAdInfo;
 
         private DispatcherTimer loadingTimer;
         private DispatcherTimer loggingTimer;
@@ -180,10 +179,10 @@ namespace TelvoVan.Universal.Controls.WinPhone.XAML
         {
             if (!Windows.ApplicationModel.DesignMode.DesignModeEnabled)
             {
-                controlSettings = SettingsManager.GetSettings("8.1.0.0", ResetConfig);
+                controlSettings = SettingsManager2.GetSettings("8.1.0.0", ResetConfig);
 
                 networkManager.InstallationId = controlSettings.InstallationId.ToString("N");
-                installationInfo = SettingsManager.GetInstallationInfo(this.AppId,
+                installationInfo = SettingsManager2.GetInstallationInfo(this.AppId,
                     this.AdUnitId, networkManager.InstallationId, DevPlatform,
                     networkManager.ControlVersion);
 
@@ -193,7 +192,7 @@ namespace TelvoVan.Universal.Controls.WinPhone.XAML
                 // OnInstallationLogCompleted sets it and saves it. Reporting is also skipped
                 // unless tracking is NotTargeted.
                 if (controlSettings.IsInstallationReported == null &&
-                    TrackingManager.State == DeviceTargeting.Model.State.NotTargeted)
+                    TrackingManager.State == TrackingState.Idle)
                 {
                     // Report installation
                     networkManager.ReportInstallation();
@@ -203,9 +202,9 @@ namespace TelvoVan.Universal.Controls.WinPhone.XAML
             loadingTimer = new DispatcherTimer();
             loadingTimer.Tick += OnLoadingTimerTick;
             // if there is cached ad just use it
-            if (AdCacher.IsAdAvailable(RefreshInterval, adSize))
+            if (AdCache.IsAdAvailable(RefreshInterval, (InternalAdSize)adSize))
             {
-                loadingTimer.Interval = TimeSpan.FromSeconds(AdCacher.ValidInSeconds(RefreshInterval));
+                loadingTimer.Interval = TimeSpan.FromSeconds(AdCache.ValidInSeconds(RefreshInterval));
             }
             else
             {
@@ -337,7 +336,7 @@ namespace TelvoVan.Universal.Controls.WinPhone.XAML
             var bounds = Windows.UI.Xaml.Window.Current.Bounds;
             var rawPixelsPerViewPixel = DisplayInformation.GetForCurrentView().RawPixelsPerViewPixel;
 
-            ScreenInformation screenInfo = new ScreenInformation
+            ScreenInformation2 screenInfo = new ScreenInformation2
             {
                 Diagonal = ScreenHelper.GetDiagonal(bounds, rawPixelsPerViewPixel),
                 DPI = ScreenHelper.GetDPI(bounds, rawPixelsPerViewPixel),
@@ -612,25 +611,25 @@ namespace TelvoVan.Universal.Controls.WinPhone.XAML
                 // The state starts at the "unobstructed" value, and each check below may overwrite
                 // it. Later checks win, so the order sets the priority of the reported reason:
                 // Transformed over InTransparent over OutOfVisibleArea over Invisible.
-                var state = AdCoveredState.CoveredByUnknownElements;
+                var state = AdCoveredState.FullyVisible;
 
-                var adAdUnitSizeInPixel = AdSizeToSizeConverter.Convert(this.AdSize);
+                var adAdUnitSizeInPixel = AdSizeConverter.Convert((InternalAdSize)this.AdSize);
 
                 if (this.Visibility != Windows.UI.Xaml.Visibility.Visible || !this.IsHitTestVisible)
                 {
-                    state = AdCoveredState.Invisible;
+                    state = AdCoveredState.Covered;
                 }
 
                 // Ad must be on visible area of the app
                 if (!IsAdOnScreen())
                 {
-                    state = AdCoveredState.OutOfVisibleArea;
+                    state = AdCoveredState.OffScreen;
                 }
 
                 // Ad opacity must be over 0.9
                 if (this.ActualOpacity <= 0.9)
                 {
-                    state = AdCoveredState.InTransparent;
+                    state = AdCoveredState.Transparent;
                 }
 
                 // Ad can't be transformed
@@ -641,13 +640,13 @@ namespace TelvoVan.Universal.Controls.WinPhone.XAML
                     if (Math.Round(this.ActualHeight) != Math.Round(adAdUnitSizeInPixel.Height)
                         || Math.Round(this.ActualWidth) != Math.Round(adAdUnitSizeInPixel.Width))
                     {
-                        state = AdCoveredState.Transformed;
+                        state = AdCoveredState.Resized;
                     }
                 }
 
                 // The cheap geometric checks short-circuit here, so obstruction detection runs
                 // only for an ad that is otherwise fine.
-                if (state != AdCoveredState.CoveredByUnknownElements)
+                if (state != AdCoveredState.FullyVisible)
                 {
                     return state;
                 }
@@ -664,17 +663,17 @@ namespace TelvoVan.Universal.Controls.WinPhone.XAML
 
                 if (obstructed)
                 {
-                    state = AdCoveredState.Invisible;
+                    state = AdCoveredState.Covered;
                 }
 
                 // After an obstruction, obstructionElement is passed to AdCovered subscribers so
                 // they can find what covers the ad.
-                if (state != AdCoveredState.CoveredByUnknownElements)
+                if (state != AdCoveredState.FullyVisible)
                 {
                     var handler = this.AdCovered;
                     if (handler != null)
                     {
-                        handler(this, new AdCoveredEventArgs(obstructionElement));
+                        handler(this, new AdCoveredEventArgs2(obstructionElement));
                     }
 
                 }
@@ -774,7 +773,7 @@ namespace TelvoVan.Universal.Controls.WinPhone.XAML
         {
             try
             {
-                var size = AdSizeToSizeConverter.Convert(newAdSize);
+                var size = AdSizeConverter.Convert((InternalAdSize)newAdSize);
                 this.Width = size.Width;
                 this.Height = size.Height;
                 // The clip keeps the sliding show and hide animations inside the ad bounds.
@@ -782,7 +781,7 @@ namespace TelvoVan.Universal.Controls.WinPhone.XAML
                 this.Clip = clip;
                 this.UpdateLayout();
 
-                var logoSize = AdSizeToSizeConverter.LogoConvert(newAdSize);
+                var logoSize = AdSizeConverter.LogoConvert((InternalAdSize)newAdSize);
                 if (this.telvoVanLogo != null)
                 {
                     this.telvoVanLogo.Width = logoSize.Width;
@@ -892,14 +891,14 @@ namespace TelvoVan.Universal.Controls.WinPhone.XAML
             // A cached ad still within RefreshInterval for this size is shown without a network
             // call. CachedAdUsed stops OnNetworkManagerAdLoaded from caching it again and stops
             // LogAdImpression from counting it.
-            if (AdCacher.IsAdAvailable(RefreshInterval, adSize))
+            if (AdCache.IsAdAvailable(RefreshInterval, (InternalAdSize)adSize))
             {
                 CachedAdUsed = true;
 
                 // Just use the cached ad
-                if (currentAdInfo != AdCacher.GetAd())
+                if (currentAdInfo != AdCache.GetAd())
                 {
-                    ShowAd(AdCacher.GetAd());
+                    ShowAd(AdCache.GetAd());
                 }
             }
             else
@@ -919,7 +918,7 @@ namespace TelvoVan.Universal.Controls.WinPhone.XAML
             }
         }
 
-        private void OnNetworkManagerAdLoaded(object sender, AdLoadedEventArgs e)
+        private void OnNetworkManagerAdLoaded(object sender, AdLoadedEventArgs2 e)
         {
             if (e == null)
             {
@@ -940,14 +939,14 @@ namespace TelvoVan.Universal.Controls.WinPhone.XAML
             if (!CachedAdUsed)
             {
                 // Cache the newly downloaded ad
-                AdCacher.Cache(ad, adSize);
+                AdCache.Cache(ad, (InternalAdSize)adSize);
             }
 
             CachedAdUsed = false;
             ShowAd(ad);
         }
 
-        private async void ShowAd(AdInfo newAd)
+        private async void ShowAd(TextAdInfo newAd)
         {
             if (textAdFrame == null)
             {
@@ -966,7 +965,7 @@ namespace TelvoVan.Universal.Controls.WinPhone.XAML
             string marketplaceAppId = this.currentAdInfo.MarketplaceAppId;
             if (url != null || marketplaceAppId != null)
             {
-                nextAdInfo = new AdInfo();
+                nextAdInfo = new TextAdInfo();
                 nextAdInfo.Url = newAd.Url;
                 nextAdInfo.MarketplaceAppId = newAd.MarketplaceAppId;
 
@@ -995,12 +994,12 @@ namespace TelvoVan.Universal.Controls.WinPhone.XAML
             }
         }
 
-        private void OnNetworkManagerAdLoadingError(object sender, AdLoadingErrorEventArgs e)
+        private void OnNetworkManagerAdLoadingError(object sender, AdLoadingErrorEventArgs2 e)
         {
             OnAdLoadingError(e.Error);
         }
 
-        private void OnNetworkManagerNoAd(object sender, NoAdEventArgs e)
+        private void OnNetworkManagerNoAd(object sender, NoAdEventArgs2 e)
         {
             OnNoAd(e.Message);
         }
@@ -1021,7 +1020,7 @@ namespace TelvoVan.Universal.Controls.WinPhone.XAML
             textAdFrame.Background = new SolidColorBrush(Windows.UI.Colors.Black);
         }
 
-        private async void OnNetworkManagerImageLoaded(object sender, ImageLoadedEventArgs e)
+        private async void OnNetworkManagerImageLoaded(object sender, ImageLoadedEventArgs2 e)
         {
             // An empty payload is ignored, and the previous ad stays displayed. Any decode failure
             // is swallowed the same way.
@@ -1084,21 +1083,21 @@ namespace TelvoVan.Universal.Controls.WinPhone.XAML
             textAdFrame.BorderThickness = new Thickness(1);
         }
 
-        private void OnAdLoaded(AdInfo newAd)
+        private void OnAdLoaded(TextAdInfo newAd)
         {
             var handler = this.AdLoaded;
             if (handler != null)
             {
-                handler(this, new AdLoadedEventArgs(newAd));
+                handler(this, new AdLoadedEventArgs2(newAd));
             }
         }
 
-        private void OnAdClick(AdInfo ad)
+        private void OnAdClick(TextAdInfo ad)
         {
             var handler = this.AdClick;
             if (handler != null)
             {
-                handler(this, new AdClickEventArgs(ad));
+                handler(this, new AdClickEventArgs2(ad));
             }
         }
 
@@ -1116,7 +1115,7 @@ namespace TelvoVan.Universal.Controls.WinPhone.XAML
             var handler = this.AdLoadingError;
             if (handler != null)
             {
-                handler(this, new AdLoadingErrorEventArgs(error));
+                handler(this, new AdLoadingErrorEventArgs2(error));
             }
         }
 
@@ -1125,7 +1124,7 @@ namespace TelvoVan.Universal.Controls.WinPhone.XAML
             var handler = this.NoAd;
             if (handler != null)
             {
-                handler(this, new NoAdEventArgs(message));
+                handler(this, new NoAdEventArgs2(message));
             }
         }
 
@@ -1150,7 +1149,7 @@ namespace TelvoVan.Universal.Controls.WinPhone.XAML
             // impression is sent and the timer stopped only when no specific covered state was
             // found. CoveredByUnknownElements is the "nothing found" value here, not a failure.
             var adCoveredState = this.Usability;
-            if (adCoveredState == AdCoveredState.CoveredByUnknownElements)
+            if (adCoveredState == AdCoveredState.FullyVisible)
             {
                 // Checking IsEnabled stops a second tick, queued before Stop, from logging the
                 // same impression twice.
@@ -1170,7 +1169,7 @@ namespace TelvoVan.Universal.Controls.WinPhone.XAML
                     // In test mode, ad loading is paused while the dialog explains the setup
                     // problem. MessageDialogClosed restarts both timers.
                     loadingTimer.Stop();
-                    await DialogHelper.DisplayDialog(adCoveredState);
+                    await DialogHelper2.DisplayDialog((InternalCoveredState)adCoveredState);
                 }
             }
         }
@@ -1186,7 +1185,7 @@ namespace TelvoVan.Universal.Controls.WinPhone.XAML
             controlSettings.IsInstallationReported = true;
             try
             {
-                SettingsManager.SaveSettings(controlSettings);
+                SettingsManager2.SaveSettings(controlSettings);
             }
             catch
             {
@@ -1236,7 +1235,7 @@ namespace TelvoVan.Universal.Controls.WinPhone.XAML
 
             try
             {
-                SettingsManager.SaveSettings(controlSettings);
+                SettingsManager2.SaveSettings(controlSettings);
             }
             catch
             {
@@ -1250,7 +1249,7 @@ namespace TelvoVan.Universal.Controls.WinPhone.XAML
             controlSettings.ViewMode = ApplicationView.GetForCurrentView().Orientation.ToString();
             try
             {
-                SettingsManager.SaveSettings(controlSettings);
+                SettingsManager2.SaveSettings(controlSettings);
             }
             catch
             {

@@ -11,10 +11,8 @@ namespace TelvoVan.Universal.Controls.WinPhone.XAML
     using global::Windows.UI.Xaml;
     using global::Windows.UI.Xaml.Controls;
     using global::Windows.UI.Xaml.Controls.Primitives;
-    using global::Windows.UI.Xaml.Data;
     using global::Windows.UI.Xaml.Input;
     using global::Windows.UI.Xaml.Media;
-    using global::Windows.UI.Xaml.Navigation;
 
     internal static class BitmapImageHelper
     {

@@ -15,16 +15,17 @@ namespace TelvoVan.Universal.Controls.WinPhone.XAML
         {
             get
             {
-                return InterstitialAdCacher.IsAdAvailable();
+                return InterstitialAdCache.IsAdAvailable();
             }
         }
         private string AdUnitId { get; set; }
+        private bool IsTest { get; set; }
 
-        public event EventHandler<NoAdEventArgs> NoAd;
-        public event EventHandler<InterstitialAdLoadedEventArgs> AdLoaded;
-        public event EventHandler<InterstitialAdLoadingErrorEventArgs> AdLoadingError;
-        public event EventHandler<InterstitialAdClickEventArgs> AdClicked;
-        public event EventHandler<InterstitialAdLoadedEventArgs> AdClosed;
+        public event EventHandler<NoAdEventArgs2> NoAd;
+        public event EventHandler<InterstitialAdLoadedEventArgs2> AdLoaded;
+        public event EventHandler<InterstitialAdLoadingErrorEventArgs2> AdLoadingError;
+        public event EventHandler<InterstitialAdClickEventArgs2> AdClicked;
+        public event EventHandler<InterstitialAdLoadedEventArgs2> AdClosed;
 
         public void Close()
         {
@@ -33,22 +34,22 @@ namespace TelvoVan.Universal.Controls.WinPhone.XAML
                 ClosePopup();
             }
         }
-        private void OnClosed(InterstitialAdInfo ad)
+        private void OnClosed(InterstitialAdInfo2 ad)
         {
             // The handler is copied first so that an unsubscribe from another thread between the
             // null check and the call cannot cause a null invocation.
             var handlerCopy = AdClosed;
             if (handlerCopy != null)
             {
-                handlerCopy(this, new InterstitialAdLoadedEventArgs(ad));
+                handlerCopy(this, new InterstitialAdLoadedEventArgs2(ad));
             }
         }
-        private void OnAdClick(InterstitialAdInfo ad)
+        private void OnAdClick(InterstitialAdInfo2 ad)
         {
             var handlerCopy = AdClicked;
             if (handlerCopy != null)
             {
-                handlerCopy(this, new InterstitialAdClickEventArgs(ad));
+                handlerCopy(this, new InterstitialAdClickEventArgs2(ad));
             }
         }
         private void OnAdLoadingError(Exception error)
@@ -56,15 +57,15 @@ namespace TelvoVan.Universal.Controls.WinPhone.XAML
             var handlerCopy = AdLoadingError;
             if (handlerCopy != null)
             {
-                handlerCopy(this, new InterstitialAdLoadingErrorEventArgs(error));
+                handlerCopy(this, new InterstitialAdLoadingErrorEventArgs2(error));
             }
         }
-        private void OnAdLoaded(InterstitialAdInfo newAd)
+        private void OnAdLoaded(InterstitialAdInfo2 newAd)
         {
             var handlerCopy = AdLoaded;
             if (handlerCopy != null)
             {
-                handlerCopy(this, new InterstitialAdLoadedEventArgs(newAd));
+                handlerCopy(this, new InterstitialAdLoadedEventArgs2(newAd));
             }
         }
         private void OnNoAd(string message)
@@ -72,7 +73,7 @@ namespace TelvoVan.Universal.Controls.WinPhone.XAML
             var handlerCopy = NoAd;
             if (handlerCopy != null)
             {
-                handlerCopy(this, new NoAdEventArgs(message));
+                handlerCopy(this, new NoAdEventArgs2(message));
             }
         }
         /// <summary>

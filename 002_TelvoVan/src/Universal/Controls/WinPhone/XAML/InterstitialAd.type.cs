@@ -30,9 +30,9 @@ namespace TelvoVan.Universal.Controls.WinPhone.XAML
         const string DeviceClassKey = "{A45C254E-DF1C-4EFD-8020-67D146A850E0},10";
         const string NotInitializedString = "Not initialized. You need to call TelvoVanClient.Initialize method in the App.xaml.cs OnLaunched method";
 
-        private InterstitialAdInfo currentAd;
+        private InterstitialAdInfo2 currentAd;
         private BitmapImage cachedBitmapImage;
-        private InterstitialNetworkManager networkManager;
+        private AdNetworkManager networkManager;
         private bool needToShow;
         private readonly Popup popup;
         private DispatcherTimer loggingTimer;
@@ -126,7 +126,7 @@ namespace TelvoVan.Universal.Controls.WinPhone.XAML
 
             IsTest = isTest;
             AdUnitId = adUnitId;
-            networkManager = new InterstitialNetworkManager();
+            networkManager = new AdNetworkManager();
             networkManager.InstallationInfo = TelvoVanClient.InstallationInfo;
             // Runs without being awaited, so OsVersion may still be null when the first ad request
             // is sent.
@@ -174,12 +174,12 @@ namespace TelvoVan.Universal.Controls.WinPhone.XAML
             LogImpression(TelvoVanClient.AppKey);
         }
 
-        void OnNoAd(object sender, NoAdEventArgs e)
+        void OnNoAd(object sender, NoAdEventArgs2 e)
         {
             OnNoAd(e.Message);
         }
 
-        async void OnNetworkManagerAdLoaded(object sender, InterstitialAdLoadedEventArgs e)
+        async void OnNetworkManagerAdLoaded(object sender, InterstitialAdLoadedEventArgs2 e)
         {
             if (e.NewAd == null)
             {
@@ -219,7 +219,8 @@ namespace TelvoVan.Universal.Controls.WinPhone.XAML
                     return;
                 }
 
-                InterstitialAdCacher.Cache(e.NewAd, bitmapImage);
+                InterstitialAdCache.Cache(e.NewAd, bitmapImage);
+                OnAdLoaded(e.NewAd);
             }
             catch
             {
@@ -228,7 +229,7 @@ namespace TelvoVan.Universal.Controls.WinPhone.XAML
             }
         }
 
-        void OnAdLoadingError(object sender, InterstitialAdLoadingErrorEventArgs e)
+        void OnAdLoadingError(object sender, InterstitialAdLoadingErrorEventArgs2 e)
         {
             OnAdLoadingError(e.Error);
         }
@@ -238,12 +239,12 @@ namespace TelvoVan.Universal.Controls.WinPhone.XAML
             OnAdClick(currentAd);
         }
 
-        public IAsyncOperation<InterstitialAdInfo> LoadAdAsync(ApplicationViewOrientation orientation)
+        public IAsyncOperation<InterstitialAdInfo2> LoadAdAsync(ApplicationViewOrientation orientation)
         {
             return LoadAdTaskAsync(orientation).AsAsyncOperation();
         }
 
-        private async Task<InterstitialAdInfo> LoadAdTaskAsync(ApplicationViewOrientation orientation)
+        private async Task<InterstitialAdInfo2> LoadAdTaskAsync(ApplicationViewOrientation orientation)
         {
             // Screen details are gathered once, before the first request, and reused for every
             // later one.
@@ -263,15 +264,16 @@ namespace TelvoVan.Universal.Controls.WinPhone.XAML
             // Unlike the event-driven path, a missing image is not checked here, so a null image
             // may be cached.
             var image = BitmapImageHelper.CreateBitmapImage(imageBytes);
-            InterstitialAdCacher.Cache(result, image);
+            InterstitialAdCache.Cache(result, image);
+            OnAdLoaded(result);
 
             return result;
         }
-        public IAsyncOperation<InterstitialAdInfo> LoadAdAsync()
+        public IAsyncOperation<InterstitialAdInfo2> LoadAdAsync()
         {
             return LoadAdTaskAsync().AsAsyncOperation();
         }
-        private async Task<InterstitialAdInfo> LoadAdTaskAsync()
+        private async Task<InterstitialAdInfo2> LoadAdTaskAsync()
         {
             return await LoadAdAsync(GetOrientation());
         }
@@ -295,12 +297,12 @@ namespace TelvoVan.Universal.Controls.WinPhone.XAML
             networkManager.LogAdImpression(appKey, currentAd, AdUnitId, GetOrientation(), IsTest);
         }
 
-        public IAsyncOperation<InterstitialAdInfo> ShowAdAsync(ApplicationViewOrientation orientation)
+        public IAsyncOperation<InterstitialAdInfo2> ShowAdAsync(ApplicationViewOrientation orientation)
         {
             return ShowAdTaskAsync(orientation).AsAsyncOperation();
         }
 
-        private async Task<InterstitialAdInfo> ShowAdTaskAsync(ApplicationViewOrientation orientation)
+        private async Task<InterstitialAdInfo2> ShowAdTaskAsync(ApplicationViewOrientation orientation)
         {
             SetWPScreenInformation();
             if (!TelvoVanClient.IsInitialized)
@@ -315,9 +317,9 @@ namespace TelvoVan.Universal.Controls.WinPhone.XAML
             }
 
             TelvoVanClient.IsInterstitialShowing = true;
-            if (InterstitialAdCacher.IsAdAvailable())
+            if (InterstitialAdCache.IsAdAvailable())
             {
-                var cachedAd = InterstitialAdCacher.GetAd();
+                var cachedAd = InterstitialAdCache.GetAd();
                 currentAd = cachedAd.AdInfo;
                 cachedBitmapImage = cachedAd.Image;
                 ShowPopup(true);
@@ -342,12 +344,12 @@ namespace TelvoVan.Universal.Controls.WinPhone.XAML
             return currentAd;
         }
 
-        public IAsyncOperation<InterstitialAdInfo> ShowAdAsync()
+        public IAsyncOperation<InterstitialAdInfo2> ShowAdAsync()
         {
             return ShowAdTaskAsync().AsAsyncOperation();
         }
 
-        private async Task<InterstitialAdInfo> ShowAdTaskAsync()
+        private async Task<InterstitialAdInfo2> ShowAdTaskAsync()
         {
             return await ShowAdAsync(GetOrientation());
         }
@@ -369,9 +371,9 @@ namespace TelvoVan.Universal.Controls.WinPhone.XAML
             }
 
             TelvoVanClient.IsInterstitialShowing = true;
-            if (InterstitialAdCacher.IsAdAvailable())
+            if (InterstitialAdCache.IsAdAvailable())
             {
-                var cachedAd = InterstitialAdCacher.GetAd();
+                var cachedAd = InterstitialAdCache.GetAd();
                 currentAd = cachedAd.AdInfo;
                 cachedBitmapImage = cachedAd.Image;
                 ShowPopup(true);
@@ -450,6 +452,7 @@ namespace TelvoVan.Universal.Controls.WinPhone.XAML
                 // itself; the popup closes even if the launch fails.
                 var uri = networkManager.GetClickLogRequestUri(TelvoVanClient.AppKey, AdUnitId, currentAd.SizedAdId, GetOrientation().ToString(), IsTest);
                 await Windows.System.Launcher.LaunchUriAsync(uri);
+                OnClickLogCompleted(this, null);
             }
             catch { }
 
@@ -501,7 +504,7 @@ namespace TelvoVan.Universal.Controls.WinPhone.XAML
 
             var bounds = Window.Current.Bounds;
             var resolutionScale = DisplayInformation.GetForCurrentView().RawPixelsPerViewPixel;
-            var screenInformation = new ScreenInformation
+            var screenInformation = new ScreenInformation2
             {
                 Diagonal = ScreenHelper.GetDiagonal(bounds, resolutionScale),
                 DPI = ScreenHelper.GetDPI(bounds, resolutionScale),

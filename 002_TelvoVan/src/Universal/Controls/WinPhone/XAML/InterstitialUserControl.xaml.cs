@@ -4,12 +4,11 @@ using Windows.UI;
 using Windows.UI.Xaml;
 using Windows.UI.Xaml.Controls;
 using Windows.UI.Xaml.Input;
-using Windows.UI.Xaml.Navigation;
 using Windows.UI.Popups;
 using Windows.System;
-using Windows.System.Display;
 using Windows.UI.Xaml.Media.Animation;
 using Windows.UI.Xaml.Media;
+using Windows.UI.Xaml.Media.Imaging;
 using Windows.UI.ViewManagement;
 using Windows.Phone.UI.Input;
 
@@ -17,6 +16,22 @@ namespace TelvoVan.Universal.Controls.WinPhone.XAML
 {
     sealed partial class InterstitialUserControl : UserControl
     {
+        private InterstitialUserControl()
+        {
+            InitializeComponent();
+            Loaded += InterstitialUserControl_Loaded;
+        }
+
+        public InterstitialUserControl(BitmapImage bitmapImage) : this()
+        {
+            image.Source = bitmapImage;
+        }
+
+        public InterstitialUserControl(string imageUrl) : this()
+        {
+            image.Source = new BitmapImage(new System.Uri(imageUrl));
+        }
+
         private void InterstitialUserControl_Loaded(object sender, RoutedEventArgs e)
         {
             Size screenSize = GetScreenSize();

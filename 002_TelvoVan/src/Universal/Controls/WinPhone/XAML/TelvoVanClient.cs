@@ -19,13 +19,13 @@ namespace TelvoVan.Universal.Controls.WinPhone.XAML
         internal static bool IsInitialized = false;
         internal static bool IsInterstitialShowing = false;
         private const string DevPlatform = "UWPXAML";
-        private static InterstitialInstallationInfo installationInfo;
-        private static InterstitialControlSettings controlSettings;
+        private static InstallationInfo3 installationInfo;
+        private static ControlSettings3 controlSettings;
         private static string appKey;
         #endregion
 
         #region Internal static properties
-        internal static InterstitialInstallationInfo InstallationInfo
+        internal static InstallationInfo3 InstallationInfo
         {
             get { return installationInfo; }
             private set { installationInfo = value; }
@@ -55,15 +55,15 @@ namespace TelvoVan.Universal.Controls.WinPhone.XAML
         private static void ReportInstallation(string appKey)
         {
             //initialize network manager
-            InterstitialNetworkManager networkManager = new InterstitialNetworkManager();
+            AdNetworkManager networkManager = new AdNetworkManager();
             // Screen details must be on the manager before ReportInstallation sends the log.
             SetWPScreenInformation(ref networkManager);
             networkManager.InstallationLogCompleted += networkManager_InstallationLogCompleted;
             //get settings
-            controlSettings = InterstitialSettingsManager.GetSettings("8.1.0.0", false);
+            controlSettings = InterstitialSettingsManager2.GetSettings("8.1.0.0", false);
             // The settings hold the installation id; it is formatted as 32 hex digits with no
             // hyphens ("N") before going into the installation info.
-            InstallationInfo = InterstitialSettingsManager.GetInstallationInfo(controlSettings.InstallationId.ToString("N"), DevPlatform, ControlVersion);
+            InstallationInfo = InterstitialSettingsManager2.GetInstallationInfo(controlSettings.InstallationId.ToString("N"), DevPlatform, ControlVersion);
             //report install
             networkManager.InstallationInfo = InstallationInfo;
             // Only a never-set flag triggers a report, so the installation is sent at most once
@@ -83,13 +83,13 @@ namespace TelvoVan.Universal.Controls.WinPhone.XAML
                 // The flag is set only when the network manager signals completion, so a report
                 // that never completes is tried again on the next start.
                 controlSettings.IsInstallationReported = true;
-                InterstitialSettingsManager.SaveSettings(controlSettings);
+                InterstitialSettingsManager2.SaveSettings(controlSettings);
             }
             catch
             { }
         }
 
-        private static void SetWPScreenInformation(ref InterstitialNetworkManager networkManager)
+        private static void SetWPScreenInformation(ref AdNetworkManager networkManager)
         {
             if (networkManager == null) return;
             // Details already present are kept, so this never overwrites them.
@@ -99,7 +99,7 @@ namespace TelvoVan.Universal.Controls.WinPhone.XAML
             // active window.
             var bounds = Window.Current.Bounds;
             var RawPixelsPerViewPixel = Windows.Graphics.Display.DisplayInformation.GetForCurrentView().RawPixelsPerViewPixel;
-            ScreenInformation screenInformation = new ScreenInformation
+            ScreenInformation2 screenInformation = new ScreenInformation2
             {
                 Diagonal = ScreenHelper.GetDiagonal(bounds, RawPixelsPerViewPixel),
                 DPI = ScreenHelper.GetDPI(bounds, RawPixelsPerViewPixel),

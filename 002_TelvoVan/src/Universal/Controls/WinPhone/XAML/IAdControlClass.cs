@@ -1,0 +1,4 @@
+namespace TelvoVan.Universal.Controls.WinPhone.XAML
+{
+    internal interface IAdControlClass { }
+}
