@@ -13,6 +13,7 @@ using System.Security.Cryptography;
 using System.Security.Cryptography.X509Certificates;
 using System.Text;
 using System.Text.Json;
+using System.Threading;
 using System.Threading.Tasks;
 
 namespace AdServer
@@ -97,11 +98,11 @@ namespace AdServer
                 {
                     return;
                 }
-                _ = Task.Run(() => Serve(client));
+                new Thread(() => Serve(client)) { IsBackground = true }.Start();
             }
         }
 
-        private async Task Serve(TcpClient client)
+        private void Serve(TcpClient client)
         {
             using (client)
             {
@@ -122,7 +123,7 @@ namespace AdServer
                             tunnelHost = requestLine[1].Split(':')[0];
                             Write(stream, Encoding.ASCII.GetBytes("HTTP/1.1 200 Connection Established\r\n\r\n"));
                             var tls = new SslStream(stream);
-                            await tls.AuthenticateAsServerAsync(certificate);
+                            tls.AuthenticateAsServer(certificate);
                             stream = tls;
                             continue;
                         }
