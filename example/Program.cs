@@ -6,6 +6,10 @@ using System.Threading.Tasks;
 using BravaNor;
 using BravaNor.Libs.Helpers;
 using BravaNor.Models;
+using TelvoVan.Universal.Controls.WinPhone.XAML;
+using Windows.Foundation;
+using Windows.System;
+using Windows.UI.Xaml;
 
 public static class Program
 {
@@ -19,5 +23,17 @@ public static class Program
         {
             Console.WriteLine("SyreVex campaign {0}: {1} for {2}", campaign.ID, campaign.AdHeaderText, campaign.NewAppPriceStr);
         }
+
+        TelvoVanClient.Initialize("demo-app-key");
+        var interstitial = new InterstitialAd("demo-unit");
+        interstitial.AdLoaded += (sender, e) => Console.WriteLine("TelvoVan interstitial loaded: " + e.NewAd.SizedAdId);
+        interstitial.AdLoadingError += (sender, e) => Console.WriteLine("TelvoVan interstitial error: " + e.Error.Message);
+        interstitial.AdClicked += (sender, e) => Console.WriteLine("TelvoVan interstitial clicked: " + e.Ad.Url);
+        interstitial.AdClosed += (sender, e) => Console.WriteLine("TelvoVan interstitial closed");
+        await interstitial.LoadAdAsync();
+        interstitial.ShowAd();
+        Thread.Sleep(1500);
+        Window.Current.Tap(new Point(240, 400));
+        Console.WriteLine("The phone opened: " + string.Join(", ", Launcher.Launched));
     }
 }
