@@ -356,12 +356,12 @@ namespace Tests
             MessageDialog.HoldOpen = true;
             try
             {
-                await DialogHelper2.DisplayDialog(InternalCoveredState.Transparent);
-                await DialogHelper2.DisplayDialog(InternalCoveredState.Resized);
+                await DialogHelper2.DisplayDialog(InternalCoveredState.Transparent, null);
+                await DialogHelper2.DisplayDialog(InternalCoveredState.Resized, null);
                 Assert.Equal(new[] { "TelvoVan ad control is transparent. Make sure the control opacity is more than 0.9." }, MessageDialog.Shown);
 
                 MessageDialog.PressFirstCommand();
-                await DialogHelper2.DisplayDialog(InternalCoveredState.FullyVisible);
+                await DialogHelper2.DisplayDialog(InternalCoveredState.FullyVisible, null);
                 Assert.StartsWith("Some element is covering", MessageDialog.Shown.Last());
             }
             finally

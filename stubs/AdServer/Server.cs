@@ -26,6 +26,7 @@ namespace AdServer
         private readonly TcpListener listener;
         private readonly X509Certificate2 certificate = CreateTrustedCertificate();
         private readonly List<ReceivedRequest> received = new List<ReceivedRequest>();
+        private Inventory inventory;
         private int nextTextAd;
         private int nextInterstitialAd;
 
@@ -37,7 +38,19 @@ namespace AdServer
             Task.Run(AcceptLoop);
         }
 
-        public Inventory Inventory { get; set; }
+        /// <summary>
+        /// Setting it starts each list of ads from its first.
+        /// </summary>
+        public Inventory Inventory
+        {
+            get { return inventory; }
+            set
+            {
+                inventory = value;
+                nextTextAd = 0;
+                nextInterstitialAd = 0;
+            }
+        }
 
         public Uri ProxyUri { get { return new Uri("http://127.0.0.1:" + ((IPEndPoint)listener.LocalEndpoint).Port); } }
 

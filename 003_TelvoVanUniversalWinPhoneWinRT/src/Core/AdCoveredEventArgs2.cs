@@ -8,7 +8,7 @@ namespace TelvoVan.Universal.WinPhone.WinRT.Core
     [ThreadingAttribute(ThreadingModel.Both)]
     [VersionAttribute(150994949u)]
     [Activatable(typeof(IAdCoveredEventArgsFactory), 150994949u)]
-    internal sealed partial class AdCoveredEventArgs2 : IAdCoveredEventArgsClass
+    public sealed partial class AdCoveredEventArgs2 : IAdCoveredEventArgsClass
     {
         /// <summary>
         /// Carries the element found covering the ad control.

@@ -23,7 +23,7 @@ namespace TelvoVan.Universal.WinPhone.WinRT.Core
     internal sealed class DialogHelper2 : IDialogHelperClass
     {
         static bool isShowing;
-        private static async Task<object> DisplayDialogAsync(InternalCoveredState adCoveredState)
+        private static async Task<object> DisplayDialogAsync(InternalCoveredState adCoveredState, UICommandInvokedHandler closedHandler)
         {
             if (!isShowing)
             {
@@ -56,7 +56,7 @@ namespace TelvoVan.Universal.WinPhone.WinRT.Core
                     try
                     {
                         var dialog = new MessageDialog(message);
-                        dialog.Commands.Add(new UICommand("OK"));
+                        dialog.Commands.Add(new UICommand("OK", closedHandler));
                         await dialog.ShowAsync();
                         // Reached only after the user closes the dialog; if ShowAsync throws, the
                         // catch skips this and isShowing stays true, so no later dialog is shown.
@@ -69,13 +69,13 @@ namespace TelvoVan.Universal.WinPhone.WinRT.Core
             return null;
         }
 
-        public static IAsyncOperation<object> DisplayDialog([In] InternalCoveredState adCoveredState)
+        public static IAsyncOperation<object> DisplayDialog([In] InternalCoveredState adCoveredState, [In] UICommandInvokedHandler closedHandler)
         {
             // Runs on a thread pool thread, which is why the dialog work is marshalled to the main
             // view's dispatcher.
             return Task.Run(async () =>
             {
-                var result = await DisplayDialogAsync(adCoveredState);
+                var result = await DisplayDialogAsync(adCoveredState, closedHandler);
                 return result;
             }).AsAsyncOperation();
         }

@@ -5,7 +5,7 @@ namespace TelvoVan.Universal.WinPhone.WinRT.Models
     /// <summary>
     /// Provides details about a successful ad click
     /// </summary>
-    internal sealed class AdClickEventArgs2
+    public sealed class AdClickEventArgs2
     {
         /// <summary>
         /// Initializes a new instance

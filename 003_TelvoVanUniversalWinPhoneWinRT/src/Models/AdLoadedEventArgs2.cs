@@ -5,7 +5,7 @@ namespace TelvoVan.Universal.WinPhone.WinRT.Models
     /// <summary>
     /// Provides details about loaded Ad
     /// </summary>
-    internal sealed class AdLoadedEventArgs2
+    public sealed class AdLoadedEventArgs2
     {
         /// <summary>
         /// Initializes a new instance

@@ -6,7 +6,7 @@ namespace TelvoVan.Universal.WinPhone.WinRT.Models
     /// <summary>
     /// Provides details about Ad failure
     /// </summary>
-    internal sealed class AdLoadingErrorEventArgs2
+    public sealed class AdLoadingErrorEventArgs2
     {
         /// <summary>
         /// Initializes a new instance

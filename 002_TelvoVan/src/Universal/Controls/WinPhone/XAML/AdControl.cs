@@ -25,7 +25,7 @@ using Windows.Storage.Streams;
 namespace TelvoVan.Universal.Controls.WinPhone.XAML
 {
     [MarshalingBehavior(MarshalingType.Agile), ThreadingAttribute(ThreadingModel.Both)]
-    sealed class AdControl : Windows.UI.Xaml.Controls.Control, IAdControlClass
+    public sealed class AdControl : Windows.UI.Xaml.Controls.Control, IAdControlClass
     {
         private const string ControlVersion = "9.0.0.5";
         private const string DevPlatform = "UWPXAML";
@@ -163,6 +163,23 @@ namespace TelvoVan.Universal.Controls.WinPhone.XAML
         private ImageBrush mirrorImageBrush;
         #endregion
 
+        public AdControl()
+        {
+            DefaultStyleKey = typeof(AdControl);
+
+            networkManager = new NetworkManager2(ControlVersion);
+            networkManager.AdLoaded += OnNetworkManagerAdLoaded;
+            networkManager.AdLoadingError += OnNetworkManagerAdLoadingError;
+            networkManager.NoAd += OnNetworkManagerNoAd;
+            networkManager.ImageLoaded += OnNetworkManagerImageLoaded;
+            networkManager.InstallationLogCompleted += OnInstallationLogCompleted;
+            networkManager.ClickLogCompleted += OnClickLoadCompleted;
+            actionManager = new ActionManager2();
+
+            Loaded += OnLoaded;
+            Unloaded += OnUnloaded;
+        }
+
         /// <summary>
         /// Fires two seconds after a transition starts, the length of the show and hide animations.
         /// Only then does the click target move from the old ad to the new one, so a tap during the
@@ -171,6 +188,10 @@ namespace TelvoVan.Universal.Controls.WinPhone.XAML
         private void OnAnimationClickTimerTick(object sender, object e)
         {
             animationClickTimer.Stop();
+            if (nextAdInfo == null)
+            {
+                return;
+            }
             currentAdInfo.Url = nextAdInfo.Url;
             currentAdInfo.MarketplaceAppId = nextAdInfo.MarketplaceAppId;
         }
@@ -320,6 +341,7 @@ namespace TelvoVan.Universal.Controls.WinPhone.XAML
             // textAdFrame null check.
             animationClickTimer = new DispatcherTimer();
             animationClickTimer.Interval = TimeSpan.FromSeconds(2);
+            animationClickTimer.Tick += OnAnimationClickTimerTick;
         }
 
         private async Task SetLogoImage()
@@ -880,12 +902,11 @@ namespace TelvoVan.Universal.Controls.WinPhone.XAML
             installationInfo.ViewMode = ApplicationView.GetForCurrentView().Orientation.ToString();
 
             // A click saved before the store was opened is reported on the next load.
-            // OnClickLoadCompleted clears the id afterwards, so it is reported once. This also
-            // reads currentAdInfo.AdType without a null check.
+            // OnClickLoadCompleted clears the id afterwards, so it is reported once.
             if (controlSettings.ClickedAdId != null)
             {
                 networkManager.LogPreviousClick((int)controlSettings.ClickedAdId,
-                    controlSettings.ViewMode, controlSettings.AdSize, currentAdInfo.AdType);
+                    controlSettings.ViewMode, controlSettings.AdSize, currentAdInfo != null ? currentAdInfo.AdType : null);
             }
 
             // A cached ad still within RefreshInterval for this size is shown without a network
@@ -959,10 +980,9 @@ namespace TelvoVan.Universal.Controls.WinPhone.XAML
 
             // While the outgoing ad has a click target, the new ad takes over its Url and
             // MarketplaceAppId, and its own values are parked in nextAdInfo. The animation click
-            // timer copies them back two seconds later. This reads currentAdInfo without a null
-            // check, so ShowAd expects an earlier ad to exist.
-            string url = this.currentAdInfo.Url;
-            string marketplaceAppId = this.currentAdInfo.MarketplaceAppId;
+            // timer copies them back two seconds later.
+            string url = this.currentAdInfo != null ? this.currentAdInfo.Url : null;
+            string marketplaceAppId = this.currentAdInfo != null ? this.currentAdInfo.MarketplaceAppId : null;
             if (url != null || marketplaceAppId != null)
             {
                 nextAdInfo = new TextAdInfo();
@@ -1169,7 +1189,7 @@ namespace TelvoVan.Universal.Controls.WinPhone.XAML
                     // In test mode, ad loading is paused while the dialog explains the setup
                     // problem. MessageDialogClosed restarts both timers.
                     loadingTimer.Stop();
-                    await DialogHelper2.DisplayDialog((InternalCoveredState)adCoveredState);
+                    await DialogHelper2.DisplayDialog((InternalCoveredState)adCoveredState, MessageDialogClosed);
                 }
             }
         }
