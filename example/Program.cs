@@ -9,7 +9,10 @@ using BravaNor.Models;
 using TelvoVan.Universal.Controls.WinPhone.XAML;
 using Windows.Foundation;
 using Windows.System;
+using Windows.UI;
 using Windows.UI.Xaml;
+using Windows.UI.Xaml.Controls;
+using Windows.UI.Xaml.Media;
 
 public static class Program
 {
@@ -35,5 +38,13 @@ public static class Program
         Thread.Sleep(1500);
         Window.Current.Tap(new Point(240, 400));
         Console.WriteLine("The phone opened: " + string.Join(", ", Launcher.Launched));
+
+        var banner = new AdControl { AppKey = "demo-app-key", AdUnitId = "demo-banner" };
+        banner.AdLoaded += (sender, e) => Console.WriteLine("TelvoVan banner shows: {0} / {1} / {2} / {3}", e.NewAd.Line1, e.NewAd.Line2, e.NewAd.Line3, e.NewAd.Line4);
+        banner.AdLoadingError += (sender, e) => Console.WriteLine("TelvoVan banner error: " + e.Error.Message);
+        var page = new Page { Content = new Grid { Background = new SolidColorBrush(Colors.White), Children = { banner } } };
+        Window.Current.Content = new Frame { Content = page };
+        Thread.Sleep(4000);
+        Window.Current.Content = null;
     }
 }
