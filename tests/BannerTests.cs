@@ -196,7 +196,7 @@ namespace Tests
             Assert.Equal("Ad 2", Next(loaded).NewAd.Line1);
             Window.Current.Tap(AdCenter);
             Assert.Equal("Ad 2", Next(clicks).Ad.Line1);
-            Thread.Sleep(2100);
+            Thread.Sleep(3000);
             Window.Current.Tap(AdCenter);
 
             Assert.Equal("ms-windows-store:PDP?PFN=store-app-1", Launcher.Launched[0].OriginalString);

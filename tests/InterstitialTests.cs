@@ -48,15 +48,6 @@ namespace Tests
             return TelvoVan.Universal.WinPhone.WinRT.Core.InterstitialAdCache.GetAd() != null;
         }
 
-        private static T Raised<T>(Action<EventHandler<T>> subscribe, Action act)
-        {
-            var raised = new TaskCompletionSource<T>();
-            subscribe((sender, e) => raised.TrySetResult(e));
-            act();
-            Assert.True(raised.Task.Wait(TimeSpan.FromSeconds(10)), "event not raised");
-            return raised.Task.Result;
-        }
-
         [Fact]
         public void InitializeReportsTheInstallationOnce()
         {
@@ -94,7 +85,7 @@ namespace Tests
             var ad = new InterstitialAd("unit");
             Assert.False(ad.IsFreshInterstitialAvailable);
 
-            var loaded = Raised<InterstitialAdLoadedEventArgs2>(h => ad.AdLoaded += h, ad.LoadAd);
+            var loaded = TelvoVanCoreTests.Raised<InterstitialAdLoadedEventArgs2>(h => ad.AdLoaded += h, ad.LoadAd);
 
             Assert.Equal("s1", loaded.NewAd.SizedAdId);
             Assert.True(ad.IsFreshInterstitialAvailable);
@@ -111,7 +102,7 @@ namespace Tests
             server.Inventory = new Inventory();
             var ad = new InterstitialAd("unit");
 
-            Assert.NotNull(Raised<InterstitialAdLoadingErrorEventArgs2>(h => ad.AdLoadingError += h, ad.LoadAd).Error);
+            Assert.NotNull(TelvoVanCoreTests.Raised<InterstitialAdLoadingErrorEventArgs2>(h => ad.AdLoadingError += h, ad.LoadAd).Error);
             Assert.False(ad.IsFreshInterstitialAvailable);
         }
 
@@ -119,7 +110,7 @@ namespace Tests
         public void ShownAdFillsFiveSixthsBelowTheStatusBarAndLogsItsImpression()
         {
             var ad = new InterstitialAd("unit");
-            Raised<InterstitialAdLoadedEventArgs2>(h => ad.AdLoaded += h, ad.LoadAd);
+            TelvoVanCoreTests.Raised<InterstitialAdLoadedEventArgs2>(h => ad.AdLoaded += h, ad.LoadAd);
 
             ad.ShowAd();
 
@@ -135,7 +126,7 @@ namespace Tests
             Assert.Equal("s1", impression.Form["SizedAdId"]);
             Assert.Empty(Launcher.Launched);
 
-            Raised<InterstitialAdLoadedEventArgs2>(h => ad.AdClosed += h, ad.Close);
+            TelvoVanCoreTests.Raised<InterstitialAdLoadedEventArgs2>(h => ad.AdClosed += h, ad.Close);
         }
 
         [Fact]
@@ -147,7 +138,7 @@ namespace Tests
             Assert.Equal("s1", (await first.ShowAdAsync()).SizedAdId);
             Assert.Null(await second.ShowAdAsync());
 
-            var closed = Raised<InterstitialAdLoadedEventArgs2>(h => first.AdClosed += h, () => Assert.True(HardwareButtons.PressBack()));
+            var closed = TelvoVanCoreTests.Raised<InterstitialAdLoadedEventArgs2>(h => first.AdClosed += h, () => Assert.True(HardwareButtons.PressBack()));
             Assert.Equal("s1", closed.NewAd.SizedAdId);
             Assert.Null(Window.Current.Tap(AdCenter));
             Assert.NotNull(await second.ShowAdAsync());
@@ -166,7 +157,7 @@ namespace Tests
             Assert.Empty(Launcher.Launched);
             Thread.Sleep(1100);
 
-            var clicked = Raised<InterstitialAdClickEventArgs2>(h => ad.AdClicked += h, () => Window.Current.Tap(AdCenter));
+            var clicked = TelvoVanCoreTests.Raised<InterstitialAdClickEventArgs2>(h => ad.AdClicked += h, () => Window.Current.Tap(AdCenter));
 
             Assert.Equal("s1", clicked.Ad.SizedAdId);
             var click = Launcher.Launched.Single();
@@ -190,7 +181,7 @@ namespace Tests
                 Assert.Equal("http://img.adnetwork.example/s1.png", ((BitmapImage)rebuilt.Source).UriSource.OriginalString);
                 Assert.Null(Window.Current.Tap(new Point(72 + 60, 41)));
 
-                Raised<InterstitialAdLoadedEventArgs2>(h => ad.AdClosed += h, () => Window.Current.Tap(new Point(72 + 60.67 + 606 - 10, 41 + 10)));
+                TelvoVanCoreTests.Raised<InterstitialAdLoadedEventArgs2>(h => ad.AdClosed += h, () => Window.Current.Tap(new Point(72 + 60.67 + 606 - 10, 41 + 10)));
                 Assert.Null(Window.Current.Tap(new Point(400, 240)));
             }
             finally

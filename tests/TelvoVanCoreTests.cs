@@ -63,7 +63,7 @@ namespace Tests
             };
         }
 
-        private static T Raised<T>(Action<EventHandler<T>> subscribe, Action act)
+        internal static T Raised<T>(Action<EventHandler<T>> subscribe, Action act)
         {
             var raised = new TaskCompletionSource<T>();
             subscribe((sender, e) => raised.TrySetResult(e));

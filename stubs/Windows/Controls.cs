@@ -27,13 +27,6 @@ namespace Windows.UI.Xaml.Controls
             owner.ReplaceChild(item, null);
         }
 
-        protected override void SetItem(int index, UIElement item)
-        {
-            var old = this[index];
-            base.SetItem(index, item);
-            owner.ReplaceChild(old, item);
-        }
-
         protected override void ClearItems()
         {
             var old = this.ToList();
@@ -72,7 +65,6 @@ namespace Windows.UI.Xaml.Controls
         private UIElement child;
 
         public Brush Background { get; set; }
-        public Brush BorderBrush { get; set; }
         public Thickness BorderThickness { get; set; }
 
         public UIElement Child
@@ -94,7 +86,6 @@ namespace Windows.UI.Xaml.Controls
     {
         public string Text { get; set; } = string.Empty;
         public Brush Foreground { get; set; }
-        public double FontSize { get; set; } = 15;
 
         internal override bool HasHitArea { get { return !string.IsNullOrEmpty(Text); } }
     }
@@ -115,16 +106,11 @@ namespace Windows.UI.Xaml.Controls
         private UIElement templateRoot;
         private Dictionary<string, object> templateNames;
 
-        public Brush Background { get; set; }
-        public Brush Foreground { get; set; }
-        public Brush BorderBrush { get; set; }
-        public Thickness BorderThickness { get; set; }
         public ControlTemplate Template { get; set; }
 
         protected object DefaultStyleKey { get; set; }
 
         internal override IEnumerable<UIElement> VisualChildren { get { return templateRoot != null ? new[] { templateRoot } : new UIElement[0]; } }
-        internal override bool HasHitArea { get { return Background != null; } }
 
         protected virtual void OnApplyTemplate()
         {
@@ -246,7 +232,7 @@ namespace Windows.UI.Xaml
 namespace Windows.UI.Xaml.Controls.Primitives
 {
     /// <summary>
-    /// Opening a popup places its child over the window at the popup's offsets and loads it.
+    /// Opening a popup places its child over the window and loads it.
     /// </summary>
     public sealed class Popup : FrameworkElement
     {
@@ -267,9 +253,6 @@ namespace Windows.UI.Xaml.Controls.Primitives
                 }
             }
         }
-
-        public double HorizontalOffset { get; set; }
-        public double VerticalOffset { get; set; }
 
         public UIElement Child
         {
@@ -299,7 +282,6 @@ namespace Windows.UI.Xaml.Controls.Primitives
                 }
                 if (value)
                 {
-                    child.PopupOrigin = new Windows.Foundation.Point(HorizontalOffset, VerticalOffset);
                     lock (openChildren)
                     {
                         openChildren.Add(child);
@@ -325,7 +307,6 @@ namespace Windows.UI.Xaml.Shapes
     public class Shape : FrameworkElement
     {
         public Brush Fill { get; set; }
-        public Brush Stroke { get; set; }
 
         internal override bool HasHitArea { get { return Fill != null; } }
     }

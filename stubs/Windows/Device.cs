@@ -24,9 +24,7 @@ namespace Windows.Security.Cryptography
 
         public static IBuffer ConvertStringToBinary(string value, BinaryStringEncoding encoding)
         {
-            Encoding textEncoding = encoding == BinaryStringEncoding.Utf8 ? Encoding.UTF8
-                : encoding == BinaryStringEncoding.Utf16LE ? Encoding.Unicode : Encoding.BigEndianUnicode;
-            return new ByteBuffer(textEncoding.GetBytes(value));
+            return new ByteBuffer((encoding == BinaryStringEncoding.Utf8 ? Encoding.UTF8 : Encoding.Unicode).GetBytes(value));
         }
     }
 }

@@ -22,7 +22,6 @@ namespace Windows.Foundation
     public interface IAsyncAction
     {
         Task AsTask();
-        void GetResults();
     }
 
     public interface IAsyncOperation<TResult>
@@ -36,7 +35,6 @@ namespace Windows.Foundation
         private readonly Task task;
         public TaskAsyncAction(Task task) { this.task = task; }
         public Task AsTask() { return task; }
-        public void GetResults() { task.GetAwaiter().GetResult(); }
     }
 
     internal sealed class TaskAsyncOperation<TResult> : IAsyncOperation<TResult>

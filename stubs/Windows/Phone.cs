@@ -258,17 +258,11 @@ namespace Windows.UI.ViewManagement
 
         public static StatusBar GetForCurrentView() { return current; }
 
-        public bool IsVisible { get; set; } = true;
-
         public Rect OccludedRect
         {
             get
             {
                 var bounds = Window.Current.Bounds;
-                if (!IsVisible)
-                {
-                    return new Rect();
-                }
                 return bounds.Width > bounds.Height ? new Rect(0, 0, 72, bounds.Height) : new Rect(0, 0, bounds.Width, 32);
             }
         }

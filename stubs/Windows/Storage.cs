@@ -50,10 +50,6 @@ namespace Windows.Storage
                 ApplicationDataContainer container;
                 if (!containers.TryGetValue(name, out container))
                 {
-                    if (disposition == ApplicationDataCreateDisposition.Existing)
-                    {
-                        throw new InvalidOperationException("Container does not exist: " + name);
-                    }
                     container = new ApplicationDataContainer();
                     containers[name] = container;
                 }

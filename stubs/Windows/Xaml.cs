@@ -74,12 +74,10 @@ namespace Windows.UI.Xaml
     {
         private DependencyProperty(string name, Type propertyType, PropertyMetadata metadata)
         {
-            Name = name;
             PropertyType = propertyType;
             Metadata = metadata ?? new PropertyMetadata(null);
         }
 
-        internal string Name { get; private set; }
         internal Type PropertyType { get; private set; }
         internal PropertyMetadata Metadata { get; private set; }
 
@@ -177,11 +175,6 @@ namespace Windows.UI.Xaml
         internal UIElement VisualParent { get; set; }
         internal bool IsLive { get; private set; }
 
-        /// <summary>
-        /// The window position of the popup whose child this is, or null.
-        /// </summary>
-        internal Point? PopupOrigin { get; set; }
-
         internal virtual IEnumerable<UIElement> VisualChildren { get { return Enumerable.Empty<UIElement>(); } }
 
         /// <summary>
@@ -217,8 +210,7 @@ namespace Windows.UI.Xaml
 
         internal Affine ToWindow()
         {
-            var parent = VisualParent != null ? VisualParent.ToWindow()
-                : PopupOrigin.HasValue ? Affine.Translate(PopupOrigin.Value.X, PopupOrigin.Value.Y) : Affine.Identity;
+            var parent = VisualParent != null ? VisualParent.ToWindow() : Affine.Identity;
             var offset = LayoutOffset;
             var local = Affine.Translate(offset.X, offset.Y);
             if (RenderTransform != null)

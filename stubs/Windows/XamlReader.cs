@@ -89,7 +89,7 @@ namespace Windows.UI.Xaml
 
         public static object Create(XElement element, Context context)
         {
-            var type = ResolveType(element, element.Name, context);
+            var type = ResolveType(element.Name, context);
             if (type == typeof(ControlTemplate))
             {
                 return new ControlTemplate { Content = element.Elements().First(), Assembly = context.Assembly };
@@ -99,7 +99,7 @@ namespace Windows.UI.Xaml
             return instance;
         }
 
-        private static Type ResolveType(XElement scope, XName name, Context context)
+        private static Type ResolveType(XName name, Context context)
         {
             var ns = name.NamespaceName;
             if (ns.StartsWith("using:"))
@@ -234,7 +234,7 @@ namespace Windows.UI.Xaml
             {
                 var parts = text.Split(':');
                 var name = parts.Length == 2 ? scope.GetNamespaceOfPrefix(parts[0]) + parts[1] : scope.GetDefaultNamespace() + text;
-                return ResolveType(scope, name, context);
+                return ResolveType(name, context);
             }
             if (typeof(Brush).IsAssignableFrom(type))
             {
