@@ -127,13 +127,13 @@ namespace Tests
             Assert.Equal("key", request.Query["appKey"]);
             Assert.Equal("8.10", request.Query["osVersion"]);
             Assert.Equal("480", request.Query["screenWidth"]);
-            TestServer.WaitFor(() => SettingsManager2.GetSettings("8.1.0.0", false).IsInstallationReported);
+            Assert.Equal(true, TestServer.WaitFor(() => SettingsManager2.GetSettings("8.1.0.0", false).IsInstallationReported));
 
             Window.Current.Content = null;
             layoutRoot.Children.Clear();
             server.Clear();
             Place();
-            TestServer.WaitFor(() => server.Received.FirstOrDefault(r => r.Path == "/Serve2/GetAd") == null ? null : "");
+            TestServer.WaitFor(() => server.Received.FirstOrDefault(r => r.Path == "/Serve2/GetAd"));
             Assert.DoesNotContain(server.Received, r => r.Path == "/Serve2/LogInstallation");
         }
 
@@ -224,7 +224,7 @@ namespace Tests
             Place();
             var click = TestServer.WaitFor(() => server.Received.FirstOrDefault(r => r.Path == "/Serve2/LogAdClick"));
             Assert.Equal("1", click.Query["textAdId"]);
-            TestServer.WaitFor(() => SettingsManager2.GetSettings("8.1.0.0", false).ClickedAdId == null);
+            Assert.True(TestServer.WaitFor(() => SettingsManager2.GetSettings("8.1.0.0", false).ClickedAdId == null));
         }
 
         [Fact]

@@ -5,6 +5,7 @@ using System.Threading.Tasks;
 using AdServer;
 using TelvoVan.Controls.Shared.XAML.Helpers;
 using TelvoVan.Universal.Controls.WinPhone.XAML;
+using TelvoVan.Universal.WinPhone.WinRT.Interstitials.Core;
 using TelvoVan.Universal.WinPhone.WinRT.Models;
 using Windows.Foundation;
 using Windows.Graphics.Display;
@@ -58,7 +59,7 @@ namespace Tests
             var install = TestServer.WaitFor(() => server.Received.FirstOrDefault());
             Assert.Equal("/ServeInt/LogInstallation", install.Path);
             Assert.Equal("app-key", install.Form["AppKey"]);
-            TestServer.WaitFor(() => ApplicationData.Current.LocalSettings.Containers["_TelvoVan"].Values["controlSettings"] is ApplicationDataCompositeValue settings && settings["InstallationReportedOn"] != null);
+            Assert.Equal(true, TestServer.WaitFor(() => InterstitialSettingsManager2.GetSettings("8.1.0.0", false).IsInstallationReported));
 
             TelvoVanClient.Initialize("app-key");
             Thread.Sleep(300);
