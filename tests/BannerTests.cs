@@ -127,7 +127,7 @@ namespace Tests
             Assert.Equal("key", request.Query["appKey"]);
             Assert.Equal("8.10", request.Query["osVersion"]);
             Assert.Equal("480", request.Query["screenWidth"]);
-            Assert.Equal(true, TestServer.WaitFor(() => SettingsManager2.GetSettings("8.1.0.0", false).IsInstallationReported));
+            Assert.True(TestServer.WaitFor(() => SettingsManager2.GetSettings("8.1.0.0", false).IsInstallationReported == true));
 
             Window.Current.Content = null;
             layoutRoot.Children.Clear();

@@ -59,7 +59,7 @@ namespace Tests
             var install = TestServer.WaitFor(() => server.Received.FirstOrDefault());
             Assert.Equal("/ServeInt/LogInstallation", install.Path);
             Assert.Equal("app-key", install.Form["AppKey"]);
-            Assert.Equal(true, TestServer.WaitFor(() => InterstitialSettingsManager2.GetSettings("8.1.0.0", false).IsInstallationReported));
+            Assert.True(TestServer.WaitFor(() => InterstitialSettingsManager2.GetSettings("8.1.0.0", false).IsInstallationReported == true));
 
             TelvoVanClient.Initialize("app-key");
             Thread.Sleep(300);
