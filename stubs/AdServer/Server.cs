@@ -175,7 +175,7 @@ namespace AdServer
         }
 
         /// <summary>
-        /// The status and body for a request, or null for 404.
+        /// The body that answers a request, or null for 404.
         /// </summary>
         private byte[] Answer(ReceivedRequest request, Uri uri)
         {
