@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Net;
-using System.Net.Http;
 using System.Reflection;
 using System.Threading;
 using System.Threading.Tasks;
@@ -161,19 +159,13 @@ namespace Tests
 
             Window.Current.Content = null;
             layoutRoot.Children.Clear();
-            var proxy = HttpClient.DefaultProxy;
-            HttpClient.DefaultProxy = new WebProxy("http://127.0.0.1:1");
-            try
+            TestServer.ThroughProxy("http://127.0.0.1:1", () =>
             {
                 AdControl control = null;
                 var errors = Record<AdLoadingErrorEventArgs2>(h => Place(c => { control = c; c.CollapseOnError = true; c.AdLoadingError += h; }));
                 Assert.NotNull(Next(errors).Error);
                 Assert.Equal(Visibility.Collapsed, control.Visibility);
-            }
-            finally
-            {
-                HttpClient.DefaultProxy = proxy;
-            }
+            });
         }
 
         [Fact]

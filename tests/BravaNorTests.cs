@@ -23,12 +23,7 @@ namespace Tests
 {
     public class BravaNorTests
     {
-        private static readonly PropertySetView Settings = new PropertySetView();
-
-        private sealed class PropertySetView
-        {
-            public object this[string key] { get { return ApplicationData.Current.LocalSettings.Values[key]; } }
-        }
+        private static Windows.Foundation.Collections.PropertySet Settings { get { return ApplicationData.Current.LocalSettings.Values; } }
 
         [Fact]
         public void InitReportsInstallThenFirstSessionAndLaterSessions()
@@ -63,17 +58,11 @@ namespace Tests
         {
             TestServer.Serve(new Inventory());
             ApplicationData.Current.LocalSettings.Values.Clear();
-            var proxy = WebRequest.DefaultWebProxy;
-            WebRequest.DefaultWebProxy = new WebProxy("http://127.0.0.1:1");
-            try
+            TestServer.ThroughProxy("http://127.0.0.1:1", () =>
             {
                 AdManager.Init("app-1", "key-1");
                 System.Threading.Thread.Sleep(500);
-            }
-            finally
-            {
-                WebRequest.DefaultWebProxy = proxy;
-            }
+            });
             Assert.Equal(false, Settings[AbstractSettingsHelperSDK.AS20082013INSTALL_NOTIFIED]);
 
             var server = TestServer.Serve(new Inventory());
@@ -140,21 +129,21 @@ namespace Tests
         }
 
         [Fact]
-        public async Task ServerThatDoesNotAnswerInTimeEndsInArgumentException()
+        public void ServerThatDoesNotAnswerInTimeEndsInArgumentException()
         {
             var silent = new TcpListener(IPAddress.Loopback, 0);
             silent.Start();
-            var proxy = WebRequest.DefaultWebProxy;
-            WebRequest.DefaultWebProxy = new WebProxy("http://127.0.0.1:" + ((IPEndPoint)silent.LocalEndpoint).Port);
             try
             {
-                var started = DateTime.UtcNow;
-                await Assert.ThrowsAsync<ArgumentException>(() => new HttpHelper(1).GetStringFromWeb("http://ads.sdkhost.example/syrevex/Tracking/Add"));
-                Assert.True(DateTime.UtcNow - started < TimeSpan.FromSeconds(5));
+                TestServer.ThroughProxy("http://127.0.0.1:" + ((IPEndPoint)silent.LocalEndpoint).Port, () =>
+                {
+                    var started = DateTime.UtcNow;
+                    Assert.ThrowsAsync<ArgumentException>(() => new HttpHelper(1).GetStringFromWeb("http://ads.sdkhost.example/syrevex/Tracking/Add")).GetAwaiter().GetResult();
+                    Assert.True(DateTime.UtcNow - started < TimeSpan.FromSeconds(5));
+                });
             }
             finally
             {
-                WebRequest.DefaultWebProxy = proxy;
                 silent.Stop();
             }
         }

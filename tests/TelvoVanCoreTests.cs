@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Net;
-using System.Net.Http;
 using System.Reflection;
 using System.Threading;
 using System.Threading.Tasks;
@@ -164,16 +162,8 @@ namespace Tests
             server.Inventory = new Inventory();
             Assert.Equal("No ad is currently available", Raised<NoAdEventArgs2>(h => manager.NoAd += h, manager.LoadNewAd).Message);
 
-            var proxy = HttpClient.DefaultProxy;
-            HttpClient.DefaultProxy = new WebProxy("http://127.0.0.1:1");
-            try
-            {
-                Assert.NotNull(Raised<AdLoadingErrorEventArgs2>(h => manager.AdLoadingError += h, manager.LoadNewAd).Error);
-            }
-            finally
-            {
-                HttpClient.DefaultProxy = proxy;
-            }
+            TestServer.ThroughProxy("http://127.0.0.1:1", () =>
+                Assert.NotNull(Raised<AdLoadingErrorEventArgs2>(h => manager.AdLoadingError += h, manager.LoadNewAd).Error));
         }
 
         [Fact]

@@ -31,6 +31,26 @@ namespace Tests
         }
 
         /// <summary>
+        /// Runs the action with every request sent to another proxy, such as one that is not there.
+        /// </summary>
+        public static void ThroughProxy(string proxyUri, Action act)
+        {
+            var proxy = new WebProxy(proxyUri);
+            var testProxy = WebRequest.DefaultWebProxy;
+            HttpClient.DefaultProxy = proxy;
+            WebRequest.DefaultWebProxy = proxy;
+            try
+            {
+                act();
+            }
+            finally
+            {
+                HttpClient.DefaultProxy = testProxy;
+                WebRequest.DefaultWebProxy = testProxy;
+            }
+        }
+
+        /// <summary>
         /// Polls until the probe gives a value other than its default, or ten seconds pass.
         /// </summary>
         public static T WaitFor<T>(Func<T> probe)
