@@ -6,8 +6,6 @@ using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
-using System.Reflection;
-using System.Runtime.CompilerServices;
 using System.Threading.Tasks;
 using System.Xml.Linq;
 using Windows.Foundation;
@@ -17,24 +15,24 @@ using Windows.UI.Xaml;
 namespace Windows.ApplicationModel.Resources
 {
     /// <summary>
-    /// Reads the .resw files embedded in the calling assembly: the one in the folder of the
-    /// current UI culture, else the first.
+    /// Reads the package's one map, whoever calls it: the .resw files embedded in the loaded
+    /// assemblies, the one in the folder of the current UI culture, else the first.
     /// </summary>
     public sealed class ResourceLoader
     {
         private readonly Dictionary<string, string> strings = new Dictionary<string, string>();
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public ResourceLoader()
         {
-            var assembly = Assembly.GetCallingAssembly();
-            var names = assembly.GetManifestResourceNames().Where(n => n.EndsWith(".resw", StringComparison.OrdinalIgnoreCase)).ToList();
-            var name = names.FirstOrDefault(n => n.StartsWith(CultureInfo.CurrentUICulture.Name + "/", StringComparison.OrdinalIgnoreCase)) ?? names.FirstOrDefault();
-            if (name == null)
+            var files = AppDomain.CurrentDomain.GetAssemblies().Where(a => !a.IsDynamic)
+                .SelectMany(a => a.GetManifestResourceNames().Where(n => n.EndsWith(".resw", StringComparison.OrdinalIgnoreCase)).Select(n => new { Assembly = a, Name = n }))
+                .ToList();
+            var file = files.FirstOrDefault(f => f.Name.StartsWith(CultureInfo.CurrentUICulture.Name + "/", StringComparison.OrdinalIgnoreCase)) ?? files.FirstOrDefault();
+            if (file == null)
             {
                 return;
             }
-            using (var stream = assembly.GetManifestResourceStream(name))
+            using (var stream = file.Assembly.GetManifestResourceStream(file.Name))
             {
                 foreach (var data in XDocument.Load(stream).Root.Elements("data"))
                 {
