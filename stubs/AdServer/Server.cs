@@ -1,7 +1,7 @@
 // Stand-in for the ad networks' servers: one small HTTP server on 127.0.0.1 that the SDKs reach
 // as their proxy. It takes absolute-form requests and CONNECT (then TLS with a self-signed
-// certificate it adds to the current user's Root store), serves the paths the SDKs call for the
-// hosts they name, and keeps every request it received.
+// certificate it keeps with its key and adds to the current user's Root store), serves the paths
+// the SDKs call for the hosts they name, and keeps every request it received.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -72,28 +72,36 @@ namespace AdServer
             listener.Stop();
         }
 
+        /// <summary>
+        /// The certificate kept with its key in the current user's store, so that every running
+        /// stand-in serves the same trusted one; a new one when none is kept or it nears its end.
+        /// </summary>
         private static X509Certificate2 CreateTrustedCertificate()
         {
-            using (var key = RSA.Create(2048))
+            using (var kept = new X509Store(StoreName.My, StoreLocation.CurrentUser))
+            using (var root = new X509Store(StoreName.Root, StoreLocation.CurrentUser))
             {
-                var request = new CertificateRequest(CertificateSubject, key, HashAlgorithmName.SHA256, RSASignaturePadding.Pkcs1);
-                var names = new SubjectAlternativeNameBuilder();
-                foreach (var host in TlsHosts)
+                kept.Open(OpenFlags.ReadWrite);
+                root.Open(OpenFlags.ReadWrite);
+                var certificate = kept.Certificates.Find(X509FindType.FindBySubjectDistinguishedName, CertificateSubject, false)
+                    .FirstOrDefault(c => c.HasPrivateKey && c.NotAfter > DateTime.Now.AddDays(1));
+                if (certificate == null)
                 {
-                    names.AddDnsName(host);
-                }
-                request.CertificateExtensions.Add(names.Build());
-                request.CertificateExtensions.Add(new X509EnhancedKeyUsageExtension(new OidCollection { new Oid("1.3.6.1.5.5.7.3.1") }, false));
-                var certificate = request.CreateSelfSigned(DateTimeOffset.UtcNow.AddDays(-1), DateTimeOffset.UtcNow.AddYears(1));
-                using (var store = new X509Store(StoreName.Root, StoreLocation.CurrentUser))
-                {
-                    store.Open(OpenFlags.ReadWrite);
-                    foreach (var old in store.Certificates.Find(X509FindType.FindBySubjectDistinguishedName, CertificateSubject, false))
+                    using (var key = RSA.Create(2048))
                     {
-                        store.Remove(old);
+                        var request = new CertificateRequest(CertificateSubject, key, HashAlgorithmName.SHA256, RSASignaturePadding.Pkcs1);
+                        var names = new SubjectAlternativeNameBuilder();
+                        foreach (var host in TlsHosts)
+                        {
+                            names.AddDnsName(host);
+                        }
+                        request.CertificateExtensions.Add(names.Build());
+                        request.CertificateExtensions.Add(new X509EnhancedKeyUsageExtension(new OidCollection { new Oid("1.3.6.1.5.5.7.3.1") }, false));
+                        certificate = request.CreateSelfSigned(DateTimeOffset.UtcNow.AddDays(-1), DateTimeOffset.UtcNow.AddYears(1));
                     }
-                    store.Add(X509CertificateLoader.LoadCertificate(certificate.Export(X509ContentType.Cert)));
+                    kept.Add(certificate);
                 }
+                root.Add(X509CertificateLoader.LoadCertificate(certificate.Export(X509ContentType.Cert)));
                 return certificate;
             }
         }
