@@ -1,4 +1,5 @@
 using System;
+using System.Diagnostics;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
@@ -41,6 +42,7 @@ namespace Tests
 
         public void Dispose()
         {
+            HardwareButtons.PressBack();
             TelvoVanClient.IsInterstitialShowing = false;
         }
 
@@ -56,14 +58,13 @@ namespace Tests
             server.Clear();
 
             TelvoVanClient.Initialize("app-key");
-            var install = TestServer.WaitFor(() => server.Received.FirstOrDefault());
-            Assert.Equal("/ServeInt/LogInstallation", install.Path);
+            var install = TestServer.WaitFor(() => server.Received.FirstOrDefault(r => r.Path == "/ServeInt/LogInstallation"));
             Assert.Equal("app-key", install.Form["AppKey"]);
             Assert.True(TestServer.WaitFor(() => InterstitialSettingsManager2.GetSettings("8.1.0.0", false).IsInstallationReported == true));
 
             TelvoVanClient.Initialize("app-key");
             Thread.Sleep(300);
-            Assert.Single(server.Received);
+            Assert.Single(server.Received, r => r.Path == "/ServeInt/LogInstallation");
         }
 
         [Fact]
@@ -131,6 +132,22 @@ namespace Tests
         }
 
         [Fact]
+        public void ShowAfterAFailedLoadShowsTheNextAd()
+        {
+            var inventory = server.Inventory;
+            server.Inventory = new Inventory();
+            var ad = new InterstitialAd("unit");
+            TelvoVanCoreTests.Raised<InterstitialAdLoadingErrorEventArgs2>(h => ad.AdLoadingError += h, ad.ShowAd);
+
+            server.Inventory = inventory;
+            ad.ShowAd();
+
+            var impression = TestServer.WaitFor(() => server.Received.FirstOrDefault(r => r.Path == "/ServeInt/LogAd"));
+            Assert.Equal("s1", impression.Form["SizedAdId"]);
+            TelvoVanCoreTests.Raised<InterstitialAdLoadedEventArgs2>(h => ad.AdClosed += h, ad.Close);
+        }
+
+        [Fact]
         public async Task OneInterstitialShowsAtATime()
         {
             var first = new InterstitialAd("unit");
@@ -152,14 +169,16 @@ namespace Tests
             var ad = new InterstitialAd("unit");
             var closed = 0;
             ad.AdClosed += (sender, e) => closed++;
+            var sinceShown = Stopwatch.StartNew();
             ad.ShowAd();
 
-            Window.Current.Tap(AdCenter);
+            Assert.IsType<Image>(Window.Current.Tap(AdCenter));
             Assert.Empty(Launcher.Launched);
-            Thread.Sleep(1100);
 
-            var clicked = TelvoVanCoreTests.Raised<InterstitialAdClickEventArgs2>(h => ad.AdClicked += h, () => Window.Current.Tap(AdCenter));
+            var clicked = TelvoVanCoreTests.Raised<InterstitialAdClickEventArgs2>(h => ad.AdClicked += h,
+                () => TestServer.WaitFor(() => Window.Current.Tap(AdCenter) != null && Launcher.Launched.Count > 0));
 
+            Assert.True(sinceShown.Elapsed >= TimeSpan.FromSeconds(0.95));
             Assert.Equal("s1", clicked.Ad.SizedAdId);
             var click = Launcher.Launched.Single();
             Assert.Equal("https://su-x.adnetwork.example/ServeInt/LogClick", click.GetLeftPart(UriPartial.Path));

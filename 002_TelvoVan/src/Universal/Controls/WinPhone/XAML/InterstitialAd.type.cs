@@ -231,6 +231,7 @@ namespace TelvoVan.Universal.Controls.WinPhone.XAML
 
         void OnAdLoadingError(object sender, InterstitialAdLoadingErrorEventArgs2 e)
         {
+            TelvoVanClient.IsInterstitialShowing = false;
             OnAdLoadingError(e.Error);
         }
 
