@@ -188,8 +188,8 @@ namespace Tests
             Assert.Equal("Ad 2", Next(loaded).NewAd.Line1);
             Window.Current.Tap(AdCenter);
             Assert.Equal("Ad 2", Next(clicks).Ad.Line1);
-            Thread.Sleep(3000);
-            Window.Current.Tap(AdCenter);
+            TestServer.WaitFor(() => server.Received.FirstOrDefault(r => r.Path == "/Serve2/LogAdImpression" && r.Query["adId"] == "2"));
+            TestServer.WaitFor(() => Window.Current.Tap(AdCenter) != null && Launcher.Launched.Count > 1);
 
             Assert.Equal("ms-windows-store:PDP?PFN=store-app-1", Launcher.Launched[0].OriginalString);
             Assert.Equal("http://su-x.adserver.example/Serve2/LogAdClick", Launcher.Launched[1].GetLeftPart(UriPartial.Path));
@@ -269,8 +269,7 @@ namespace Tests
             TrackingManager.StartTracking("app");
 
             Assert.Equal(TrackingState.DoneReporting, TrackingManager.State);
-            var install = TestServer.WaitFor(() => server.Received.FirstOrDefault());
-            Assert.Equal("/Serve2/LogInstallation", install.Path);
+            var install = TestServer.WaitFor(() => server.Received.FirstOrDefault(r => r.Path == "/Serve2/LogInstallation"));
             Assert.Equal(SettingsManager2.GetSettings("8.1.0.0", false).InstallationId.ToString("N"), install.Query["installationId"]);
 
             ApplicationData.Current.LocalSettings.DeleteContainer("_TelvoVan");

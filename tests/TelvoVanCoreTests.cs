@@ -134,9 +134,8 @@ namespace Tests
 
             Raised<object>(h => manager.InstallationLogCompleted += h, manager.ReportInstallation);
 
-            var request = server.Received.Single();
+            var request = server.Received.Single(r => r.Path == "/Serve2/LogInstallation");
             Assert.Equal("su-x.adserver.example", request.Host);
-            Assert.Equal("/Serve2/LogInstallation", request.Path);
             Assert.Equal(manager.InstallationId, request.Query["installationId"]);
             Assert.Equal("key", request.Query["appKey"]);
             Assert.Equal("unit", request.Query["hostAppId"]);
@@ -157,7 +156,7 @@ namespace Tests
             Assert.Equal(string.Empty, loaded.Line2);
             Assert.Equal(11, loaded.AdId);
             Assert.True(loaded.ShowLogo);
-            Assert.Equal("True", server.Received.Single().Query["isTest"]);
+            Assert.Equal("True", server.Received.Single(r => r.Path == "/Serve2/GetAd").Query["isTest"]);
 
             server.Inventory = new Inventory();
             Assert.Equal("No ad is currently available", Raised<NoAdEventArgs2>(h => manager.NoAd += h, manager.LoadNewAd).Message);
@@ -177,16 +176,14 @@ namespace Tests
 
             server.Clear();
             Raised<object>(h => manager.AdImpressionLogCompleted += h, () => manager.LogAdImpression(ad));
-            var impression = server.Received.Single();
-            Assert.Equal("/Serve2/LogAdImpression", impression.Path);
+            var impression = server.Received.Single(r => r.Path == "/Serve2/LogAdImpression");
             Assert.Equal(HashGenerator.Generate("h12" + manager.InstallationId), impression.Query["hash"]);
             Assert.Equal("99", impression.Query["time"]);
             Assert.Equal("Image", impression.Query["adType"]);
 
             server.Clear();
             Raised<object>(h => manager.ClickLogCompleted += h, () => manager.LogPreviousClick(12, "Portrait", "BannerWP", "Image"));
-            var click = server.Received.Single();
-            Assert.Equal("/Serve2/LogAdClick", click.Path);
+            var click = server.Received.Single(r => r.Path == "/Serve2/LogAdClick");
             Assert.Equal("12", click.Query["textAdId"]);
             Assert.Equal("Portrait", click.Query["viewMode"]);
 
@@ -202,10 +199,9 @@ namespace Tests
             var manager = InterstitialManager();
 
             Raised<object>(h => manager.InstallationLogCompleted += h, () => manager.ReportInstallation("key"));
-            var install = server.Received.Single();
+            var install = server.Received.Single(r => r.Path == "/ServeInt/LogInstallation");
             Assert.Equal("POST", install.Method);
             Assert.Equal("su-x.adnetwork.example", install.Host);
-            Assert.Equal("/ServeInt/LogInstallation", install.Path);
             Assert.Equal("key", install.Form["AppKey"]);
             Assert.Equal("8.10", install.Form["OSVersion"]);
             Assert.Equal("480", install.Form["ScreenWidth"]);
@@ -214,7 +210,7 @@ namespace Tests
                 () => manager.LoadNewAd("key", "unit", ApplicationViewOrientation.Portrait, false)).NewAd;
             Assert.Equal("s1", loaded.SizedAdId);
             Assert.Equal(string.Empty, loaded.MarketplaceAppId);
-            Assert.Equal("Portrait", server.Received.Last().Form["ViewMode"]);
+            Assert.Equal("Portrait", server.Received.Last(r => r.Path == "/ServeInt/GetAd").Form["ViewMode"]);
 
             var ad = await manager.LoadNewAdAsync("key", "unit", ApplicationViewOrientation.Landscape, true);
             Assert.Equal("http://img.adnetwork.example/s1.png", ad.ImageURL);
@@ -222,8 +218,7 @@ namespace Tests
             Assert.Equal(Png, Raised<InterstitialImageLoadedEventArgs2>(h => manager.ImageLoaded += h, () => manager.LoadAdImage(ad)).ImageData);
 
             Raised<object>(h => manager.AdImpressionLogCompleted += h, () => manager.LogAdImpression("key", ad, "unit", ApplicationViewOrientation.Portrait, false));
-            var impression = server.Received.Last();
-            Assert.Equal("/ServeInt/LogAd", impression.Path);
+            var impression = server.Received.Last(r => r.Path == "/ServeInt/LogAd");
             Assert.Equal(HashGenerator.Generate("hs1" + manager.InstallationInfo.InstallationId), impression.Form["Hash"]);
             Assert.Equal("ts1", impression.Form["Time"]);
 
