@@ -104,7 +104,7 @@ namespace TelvoVan.Universal.WinPhone.WinRT.Models
         public string ViewMode { get; set; }
 
         /// <summary>
-        /// Gets or sets the processor architecture, as SYSTEM_INFO gives it
+        /// Gets or sets the processor architecture
         /// </summary>
         public ushort ProcessorArchicture { get; set; }
     }

@@ -33,7 +33,7 @@ namespace TelvoVan.Universal.WinPhone.WinRT.Models
         internal InternalAdSize MediaSize { get; set; }
 
         /// <summary>
-        /// Gets a value that represents a direct URL to an Ad icon image, held apart from ImageUrl.
+        /// Gets a value that represents a direct URL to an Ad icon image, held apart from ImageURL.
         /// Nothing in this class requires either one to be set.
         /// </summary>
         public string IconImageUrl { get; set; }

@@ -211,7 +211,7 @@ namespace TelvoVan.Universal.Controls.WinPhone.XAML
 
                 // The installation is reported only once. The settings flag stays null until
                 // OnInstallationLogCompleted sets it and saves it. Reporting is also skipped
-                // unless tracking is NotTargeted.
+                // unless tracking is Idle.
                 if (controlSettings.IsInstallationReported == null &&
                     TrackingManager.State == TrackingState.Idle)
                 {
@@ -632,7 +632,7 @@ namespace TelvoVan.Universal.Controls.WinPhone.XAML
             {
                 // The state starts at the "unobstructed" value, and each check below may overwrite
                 // it. Later checks win, so the order sets the priority of the reported reason:
-                // Transformed over InTransparent over OutOfVisibleArea over Invisible.
+                // Resized over Transparent over OffScreen over Covered.
                 var state = AdCoveredState.FullyVisible;
 
                 var adAdUnitSizeInPixel = AdSizeConverter.Convert((InternalAdSize)this.AdSize);
@@ -753,7 +753,7 @@ namespace TelvoVan.Universal.Controls.WinPhone.XAML
             {
                 // The product of this control's opacity and every ancestor's, because a faded
                 // parent fades the ad too. Example: 1.0 × 0.8 × 1.0 = 0.8, which is at most 0.9,
-                // so the ad counts as InTransparent.
+                // so the ad counts as Transparent.
                 var result = this.Opacity;
                 var tempParent = VisualTreeHelper.GetParent(this);
                 while (tempParent != null)
@@ -1167,7 +1167,7 @@ namespace TelvoVan.Universal.Controls.WinPhone.XAML
         {
             // A deferred impression check that runs on the three second logging timer. The
             // impression is sent and the timer stopped only when no specific covered state was
-            // found. CoveredByUnknownElements is the "nothing found" value here, not a failure.
+            // found. FullyVisible is the "nothing found" value here, not a failure.
             var adCoveredState = this.Usability;
             if (adCoveredState == AdCoveredState.FullyVisible)
             {
