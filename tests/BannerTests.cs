@@ -188,8 +188,8 @@ namespace Tests
             Assert.Equal("Ad 2", Next(loaded).NewAd.Line1);
             Window.Current.Tap(AdCenter);
             Assert.Equal("Ad 2", Next(clicks).Ad.Line1);
-            TestServer.WaitFor(() => server.Received.FirstOrDefault(r => r.Path == "/Serve2/LogAdImpression" && r.Query["adId"] == "2"));
-            TestServer.WaitFor(() => Window.Current.Tap(AdCenter) != null && Launcher.Launched.Count > 1);
+            Assert.NotNull(TestServer.WaitFor(() => server.Received.FirstOrDefault(r => r.Path == "/Serve2/LogAdImpression" && r.Query["adId"] == "2")));
+            Assert.True(TestServer.WaitFor(() => Window.Current.Tap(AdCenter) != null && Launcher.Launched.Count > 1));
 
             Assert.Equal("ms-windows-store:PDP?PFN=store-app-1", Launcher.Launched[0].OriginalString);
             Assert.Equal("http://su-x.adserver.example/Serve2/LogAdClick", Launcher.Launched[1].GetLeftPart(UriPartial.Path));
