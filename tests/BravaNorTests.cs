@@ -75,13 +75,13 @@ namespace Tests
         public void WallLinkCarriesTheFilledParametersInBase64()
         {
             TestServer.Serve(new Inventory());
-            AdManager.Init("app-2", "key-2");
+            AdManager.Init("žaidimas", "key-2");
 
             var link = AdManager.GetWallWebLink();
 
             Assert.StartsWith("http://web.sdkhost.example/wall?str=", link);
-            var parameters = Encoding.UTF8.GetString(Convert.FromBase64String(link.Substring(link.IndexOf("str=") + 4)));
-            Assert.StartsWith("aid=app-2&akey=key-2&os=8.1&dmodel=StandIn%7CPhone&sdkv=1.1", parameters);
+            var parameters = Encoding.UTF8.GetString(Convert.FromBase64String(System.Web.HttpUtility.ParseQueryString(new Uri(link).Query)["str"]));
+            Assert.StartsWith("aid=žaidimas&akey=key-2&os=8.1&dmodel=StandIn%7CPhone&sdkv=1.1", parameters);
             Assert.Contains("&deviceID=" + AdManager.GetDeviceID() + "&", parameters);
             Assert.DoesNotContain("[", parameters);
         }
@@ -146,6 +146,20 @@ namespace Tests
             {
                 silent.Stop();
             }
+        }
+
+        [Fact]
+        public void RequestStreamFromAnUnreachableServerFailsTheTask()
+        {
+            TestServer.ThroughProxy("http://127.0.0.1:1", () =>
+            {
+                var request = (HttpWebRequest)WebRequest.Create("http://ads.sdkhost.example/syrevex/Tracking/Add");
+                request.Method = "POST";
+                request.AllowWriteStreamBuffering = false;
+                request.ContentLength = 1;
+                var stream = HttpExtensions.GetRequestStreamAsync(request);
+                Assert.IsType<WebException>(Assert.Throws<AggregateException>(() => stream.Wait(TimeSpan.FromSeconds(10))).InnerException);
+            });
         }
 
         [Fact]

@@ -103,8 +103,8 @@ namespace BravaNor
         } 
 
         /// <summary>
-        /// UTF-8 then Base64, so "aid=1" becomes "YWlkPTE=". The result can hold '+', '/' and '='
-        /// and is placed in the link without URL encoding.
+        /// UTF-8 then Base64, so "aid=1" becomes "YWlkPTE=". The result can hold '+', '/' and '=',
+        /// so GetWallWebLink URL-encodes it before placing it in the link.
         /// </summary>
         private static string EncodeTo64(string toEncode)
         {
@@ -263,7 +263,7 @@ namespace BravaNor
             streval = streval.Replace("[DEVICE_ID]", WebUtility.UrlEncode(deviceId));
             streval = streval + "&" + DateTime.UtcNow.ToFileTimeUtc();
             var base64 = EncodeTo64(streval);
-            stringToQuery = stringToQuery.Replace("[STR]", base64);
+            stringToQuery = stringToQuery.Replace("[STR]", WebUtility.UrlEncode(base64));
             return stringToQuery;
         } 
          

@@ -1,3 +1,4 @@
+using System; 
 using System.IO; 
 using System.Net; 
 using System.Threading.Tasks; 
@@ -8,16 +9,23 @@ namespace BravaNor.Libs.Helpers
     {
         #region extensions methods
         /// <summary>
-        /// Wraps the Begin/End pattern in a Task. An exception from EndGetRequestStream is not
-        /// caught, so the task may never complete.
+        /// Wraps the Begin/End pattern in a Task. An exception from EndGetRequestStream fails the
+        /// task with that exception.
         /// </summary>
         public static Task<Stream> GetRequestStreamAsync(this HttpWebRequest request)
         {
             var taskComplete = new TaskCompletionSource<Stream>();
             request.BeginGetRequestStream((ar) =>
             {
-                var stream = request.EndGetRequestStream(ar);
-                taskComplete.TrySetResult(stream);
+                try
+                {
+                    var stream = request.EndGetRequestStream(ar);
+                    taskComplete.TrySetResult(stream);
+                }
+                catch (Exception exc)
+                {
+                    taskComplete.TrySetException(exc);
+                }
             }, request);
             return taskComplete.Task;
         }
