@@ -237,13 +237,23 @@ namespace Tests
             AdControl control = null;
             var covered = Record<AdCoveredEventArgs2>(h => Place(c => { control = c; c.IsTest = true; c.AdCovered += h; }));
             var errors = Record<AdLoadingErrorEventArgs2>(h => control.AdLoadingError += h);
-            layoutRoot.Children.Add(cover);
+            MessageDialog.HoldOpen = true;
+            try
+            {
+                layoutRoot.Children.Add(cover);
 
-            Assert.Same(cover, Next(covered).CulpritElement);
-            Assert.Equal("Ad control is hidden by other control or invisible", Next(errors).Error.Message);
-            Assert.StartsWith("Some element is covering", TestServer.WaitFor(() => MessageDialog.Shown.FirstOrDefault()));
-            Assert.Equal(3, layoutRoot.Children.Count);
-            Assert.DoesNotContain(server.Received, r => r.Path == "/Serve2/LogAdImpression");
+                Assert.Same(cover, Next(covered).CulpritElement);
+                Assert.Equal("Ad control is hidden by other control or invisible", Next(errors).Error.Message);
+                Assert.StartsWith("Some element is covering", TestServer.WaitFor(() => MessageDialog.Shown.FirstOrDefault()));
+                Assert.False(((DispatcherTimer)typeof(AdControl).GetField("loggingTimer", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(control)).IsEnabled);
+                Assert.Equal(3, layoutRoot.Children.Count);
+                Assert.DoesNotContain(server.Received, r => r.Path == "/Serve2/LogAdImpression");
+            }
+            finally
+            {
+                MessageDialog.HoldOpen = false;
+                MessageDialog.PressFirstCommand();
+            }
         }
 
         [Fact]

@@ -99,12 +99,16 @@ namespace Tests
         }
 
         [Fact]
-        public void FailedLoadRaisesAdLoadingError()
+        public async Task FailedLoadRaisesAdLoadingError()
         {
             server.Inventory = new Inventory();
             var ad = new InterstitialAd("unit");
 
             Assert.NotNull(TelvoVanCoreTests.Raised<InterstitialAdLoadingErrorEventArgs2>(h => ad.AdLoadingError += h, ad.LoadAd).Error);
+            Assert.False(ad.IsFreshInterstitialAvailable);
+
+            server.Inventory = new Inventory { InterstitialAds = { TelvoVanCoreTests.InterstitialAd("s2") } };
+            Assert.Null(await ad.LoadAdAsync());
             Assert.False(ad.IsFreshInterstitialAvailable);
         }
 
@@ -158,6 +162,8 @@ namespace Tests
 
             var closed = TelvoVanCoreTests.Raised<InterstitialAdLoadedEventArgs2>(h => first.AdClosed += h, () => Assert.True(HardwareButtons.PressBack()));
             Assert.Equal("s1", closed.NewAd.SizedAdId);
+            Assert.Null(Window.Current.Tap(AdCenter));
+            TelvoVanCoreTests.Raised<InterstitialAdLoadedEventArgs2>(h => first.AdLoaded += h, first.LoadAd);
             Assert.Null(Window.Current.Tap(AdCenter));
             Assert.NotNull(await second.ShowAdAsync());
             second.Close();

@@ -336,9 +336,9 @@ namespace TelvoVan.Universal.Controls.WinPhone.XAML
 
             ChangeSize(this.AdSize);
 
-            // This timer is created only here, yet RunTransitionAnimation calls Start on it. Ads
-            // shown before OnApplyTemplate has run are expected to be skipped by ShowAd's
-            // textAdFrame null check.
+            // This timer is created only here, after the awaits above. Ads shown before
+            // OnApplyTemplate has run are skipped by ShowAd's textAdFrame null check, and an ad
+            // shown during those awaits runs its transition without the timer.
             animationClickTimer = new DispatcherTimer();
             animationClickTimer.Interval = TimeSpan.FromSeconds(2);
             animationClickTimer.Tick += OnAnimationClickTimerTick;
@@ -575,7 +575,10 @@ namespace TelvoVan.Universal.Controls.WinPhone.XAML
         {
             // The timer starts even when no mirror exists, so the click target still moves to the
             // new ad two seconds later.
-            animationClickTimer.Start();
+            if (animationClickTimer != null)
+            {
+                animationClickTimer.Start();
+            }
 
             // A control collapsed by CollapseOnError is shown again once a new ad arrives.
             if (Visibility == Windows.UI.Xaml.Visibility.Collapsed)
@@ -1186,9 +1189,10 @@ namespace TelvoVan.Universal.Controls.WinPhone.XAML
                 // Display alert about incorect setup in test mode
                 if (IsTest)
                 {
-                    // In test mode, ad loading is paused while the dialog explains the setup
-                    // problem. MessageDialogClosed restarts both timers.
+                    // In test mode, ad loading and these checks are paused while the dialog
+                    // explains the setup problem. MessageDialogClosed restarts both timers.
                     loadingTimer.Stop();
+                    loggingTimer.Stop();
                     await DialogHelper2.DisplayDialog((InternalCoveredState)adCoveredState, MessageDialogClosed);
                 }
             }

@@ -28,9 +28,9 @@ namespace TelvoVan.Universal.Controls.WinPhone.XAML
             using (DataWriter writer = new DataWriter(stream))
             {
                 writer.WriteBytes(data);
-                // GetResults is called synchronously here, so this method blocks instead of
-                // awaiting the store.
-                writer.StoreAsync().GetResults();
+                // The store is waited for synchronously here, so this method blocks instead of
+                // awaiting it.
+                writer.StoreAsync().AsTask().Wait();
 
                 // Writing leaves the stream position at the end. SetSource reads from the current
                 // position, so it must rewind first.

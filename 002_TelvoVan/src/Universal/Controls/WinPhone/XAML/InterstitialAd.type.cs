@@ -262,8 +262,12 @@ namespace TelvoVan.Universal.Controls.WinPhone.XAML
 
             var imageBytesResult = await networkManager.LoadAdImageAsync(result);
             var imageBytes = imageBytesResult as byte[];
-            // Unlike the event-driven path, a missing image is not checked here, so a null image
-            // may be cached.
+            // An ad whose image did not load is not cached.
+            if (imageBytes == null)
+            {
+                return null;
+            }
+
             var image = BitmapImageHelper.CreateBitmapImage(imageBytes);
             InterstitialAdCache.Cache(result, image);
             OnAdLoaded(result);
@@ -335,9 +339,9 @@ namespace TelvoVan.Universal.Controls.WinPhone.XAML
                 }
                 else
                 {
-                    // needToShow is set here as well, so a later AdLoaded event from the network
-                    // manager may open the popup a second time.
-                    needToShow = true;
+                    // The ad is shown here, so needToShow is cleared and a later AdLoaded event from
+                    // the network manager only caches its ad.
+                    needToShow = false;
                     ShowPopup(false);
                 }
             }
