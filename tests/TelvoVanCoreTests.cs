@@ -88,6 +88,10 @@ namespace Tests
             Assert.Equal(5, read.ClickedAdId);
             Assert.Equal("Portrait", read.ViewMode);
 
+            read.IsInstallationReported = false;
+            SettingsManager2.SaveSettings(read);
+            Assert.Null(SettingsManager2.GetSettings("1", true).IsInstallationReported);
+
             var reset = SettingsManager2.GetSettings("2", true);
             Assert.NotEqual(created.InstallationId, reset.InstallationId);
             Assert.Null(reset.ClickedAdId);
@@ -102,7 +106,7 @@ namespace Tests
             Assert.Equal(created.InstallationId, InterstitialSettingsManager2.GetSettings("2", false).InstallationId);
             created.IsInstallationReported = false;
             InterstitialSettingsManager2.SaveSettings(created);
-            Assert.Equal(true, InterstitialSettingsManager2.GetSettings("1", true).IsInstallationReported);
+            Assert.Null(InterstitialSettingsManager2.GetSettings("1", true).IsInstallationReported);
             Assert.NotEqual(created.InstallationId, InterstitialSettingsManager2.GetSettings("2", true).InstallationId);
         }
 
@@ -158,8 +162,11 @@ namespace Tests
             Assert.True(loaded.ShowLogo);
             Assert.Equal("True", server.Received.Single(r => r.Path == "/Serve2/GetAd").Query["isTest"]);
 
+            Assert.Equal(11, Raised<AdLoadedEventArgs2>(h => manager.AdLoaded += h, () => manager.LoadNewAdsFromString("Size300x50")).NewAd.AdId);
+
             server.Inventory = new Inventory();
             Assert.Equal("No ad is currently available", Raised<NoAdEventArgs2>(h => manager.NoAd += h, manager.LoadNewAd).Message);
+            Assert.Equal("No ad is currently available", Raised<NoAdEventArgs2>(h => manager.NoAd += h, () => manager.LoadNewAdsFromString("Size300x50")).Message);
 
             TestServer.ThroughProxy("http://127.0.0.1:1", () =>
                 Assert.NotNull(Raised<AdLoadingErrorEventArgs2>(h => manager.AdLoadingError += h, manager.LoadNewAd).Error));
@@ -326,6 +333,8 @@ namespace Tests
             var actions = new ActionManager2();
             Launcher.Launched.Clear();
 
+            actions.DisplayWebPageFromString("advertiser.example/page");
+            Thread.Sleep(1100);
             actions.DisplayStore("app-id");
             actions.DisplayWebPage(new Uri("http://advertiser.example/"));
             Thread.Sleep(1100);

@@ -44,9 +44,13 @@ namespace TelvoVan.Universal.WinPhone.WinRT.Core
             if (DateTime.Now > lastClickHandled.AddSeconds(1))
             {
                 lastClickHandled = DateTime.Now;
-                // A malformed string throws here after the timestamp is set, blocking taps for the
-                // next second.
-                await Launcher.LaunchUriAsync(new Uri(webURI));
+                // A string that is not an absolute URI launches nothing, yet still blocks taps for
+                // the next second.
+                Uri uri;
+                if (Uri.TryCreate(webURI, UriKind.Absolute, out uri))
+                {
+                    await Launcher.LaunchUriAsync(uri);
+                }
             }
         }
     }

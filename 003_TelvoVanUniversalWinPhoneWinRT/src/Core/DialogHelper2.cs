@@ -59,10 +59,13 @@ namespace TelvoVan.Universal.WinPhone.WinRT.Core
                         dialog.Commands.Add(new UICommand("OK", closedHandler));
                         await dialog.ShowAsync();
                         // Reached only after the user closes the dialog; if ShowAsync throws, the
-                        // catch skips this and isShowing stays true, so no later dialog is shown.
+                        // catch clears the flag instead.
                         isShowing = false;
                     }
-                    catch { }
+                    catch
+                    {
+                        isShowing = false;
+                    }
                 });
             }
 

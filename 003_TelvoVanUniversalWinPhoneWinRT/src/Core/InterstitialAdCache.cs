@@ -66,14 +66,15 @@ namespace TelvoVan.Universal.WinPhone.WinRT.Core
 
         public static bool IsAdAvailable()
         {
-            if (cachedAd == null)
+            var ad = cachedAd;
+            if (ad == null)
             {
                 return false;
             }
 
             // Fixed 120-second lifetime, independent of any refresh interval. For example, an ad
             // cached at 10:00:00 expires at 10:02:00.
-            var expireOn = cachedAd.CachedOn.AddSeconds(120);
+            var expireOn = ad.CachedOn.AddSeconds(120);
 
             // At exactly the expiry instant, the ad already counts as unavailable.
             if (DateTimeOffset.Now.CompareTo(expireOn) >= 0)

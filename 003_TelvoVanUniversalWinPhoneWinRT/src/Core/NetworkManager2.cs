@@ -330,8 +330,12 @@ namespace TelvoVan.Universal.WinPhone.WinRT.Core
                 var ser = new System.Runtime.Serialization.Json.DataContractJsonSerializer(typeof(TextAdInfo));
                 TextAdInfo adInfo = (TextAdInfo)ser.ReadObject(responseStream);
 
-                
-                OnAdLoaded(adInfo); 
+                adInfo.AdId = adInfo.TextAdId;
+
+                if (adInfo.Status == "noAd")
+                    OnNoAd("No ad is currently available");
+                else
+                    OnAdLoaded(adInfo); 
             
             } catch( Exception error ) {
                 OnAdLoadingError(error);

@@ -93,14 +93,15 @@ namespace TelvoVan.Universal.WinPhone.WinRT.Core
                 ControlSettings3 settings = new ControlSettings3();
                 // The unboxing cast throws if InstallationId is absent or not a Guid.
                 settings.InstallationId = (Guid)controlSettings["InstallationId"];
-                // Any non-null stored value counts as reported.
-                if (controlSettings["InstallationReportedOn"] != null)
+                // Only a stored true counts as reported; anything else loads as null, so the
+                // installation is reported again.
+                if (controlSettings["InstallationReportedOn"] as bool? == true)
                 {
                     settings.IsInstallationReported = true;
                 }
                 else
                 {
-                    settings.IsInstallationReported = false;
+                    settings.IsInstallationReported = null;
                 }
                 // The 'as' casts yield null for missing or mistyped values instead of throwing.
                 settings.ClickedAdId = controlSettings["ClickedAdId"] as int?;

@@ -86,11 +86,12 @@ namespace TelvoVan.Universal.WinPhone.WinRT.Interstitials.Core
                     {
                         // The cast throws if InstallationId is absent or not a Guid.
                         controlSettings.InstallationId = (Guid)controlSettingsComposite["InstallationId"];
-                        // Any non-null stored value counts as reported, even false.
-                        if (controlSettingsComposite["InstallationReportedOn"] != null)
+                        // Only a stored true counts as reported; anything else loads as null, so
+                        // the installation is reported again.
+                        if (controlSettingsComposite["InstallationReportedOn"] as bool? == true)
                             controlSettings.IsInstallationReported = true;
                         else
-                            controlSettings.IsInstallationReported = false;
+                            controlSettings.IsInstallationReported = null;
                         controlSettings.ClickedAdId = controlSettingsComposite["ClickedAdId"] as int?;
                         controlSettings.ViewMode = controlSettingsComposite["ViewMode"] as string;
                         controlSettings.AdSize = controlSettingsComposite["AdSize"] as string;

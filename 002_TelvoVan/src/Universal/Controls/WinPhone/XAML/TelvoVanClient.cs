@@ -66,8 +66,8 @@ namespace TelvoVan.Universal.Controls.WinPhone.XAML
             InstallationInfo = InterstitialSettingsManager2.GetInstallationInfo(controlSettings.InstallationId.ToString("N"), DevPlatform, ControlVersion);
             //report install
             networkManager.InstallationInfo = InstallationInfo;
-            // Only a never-set flag triggers a report, so the installation is sent at most once
-            // per saved settings; a stored false also counts as reported.
+            // Only a flag that is not set triggers a report, so the installation is sent until a
+            // report completes and is saved.
             if (!controlSettings.IsInstallationReported.HasValue)
             {
                 networkManager.ReportInstallation(appKey);
