@@ -58,14 +58,10 @@ namespace TelvoVan.Universal.WinPhone.WinRT.Core
                         var dialog = new MessageDialog(message);
                         dialog.Commands.Add(new UICommand("OK", closedHandler));
                         await dialog.ShowAsync();
-                        // Reached only after the user closes the dialog; if ShowAsync throws, the
-                        // catch clears the flag instead.
-                        isShowing = false;
                     }
-                    catch
-                    {
-                        isShowing = false;
-                    }
+                    catch { }
+                    // Cleared once the user closes the dialog, or when ShowAsync throws.
+                    isShowing = false;
                 });
             }
 
