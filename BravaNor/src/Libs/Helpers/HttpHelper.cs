@@ -1,107 +1,122 @@
-using System; 
-using System.IO; 
-using System.Net; 
-using System.Threading.Tasks; 
- 
-namespace BravaNor.Libs.Helpers 
+using Newtonsoft.Json;
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Net;
+using System.Threading.Tasks;
+using Windows.UI.Xaml;
+
+namespace BravaNor.Libs.Helpers
 {
-    public static class HttpExtensions
-    {
-        #region extensions methods
-        /// <summary>
-        /// Wraps the Begin/End pattern in a Task. An exception from EndGetRequestStream fails the
-        /// task with that exception.
-        /// </summary>
-        public static Task<Stream> GetRequestStreamAsync(this HttpWebRequest request)
-        {
-            var taskComplete = new TaskCompletionSource<Stream>();
-            request.BeginGetRequestStream((ar) =>
-            {
-                try
-                {
-                    var stream = request.EndGetRequestStream(ar);
-                    taskComplete.TrySetResult(stream);
-                }
-                catch (Exception exc)
-                {
-                    taskComplete.TrySetException(exc);
-                }
-            }, request);
-            return taskComplete.Task;
-        }
-        public static Task<HttpWebResponse> GetResponseAsync(this HttpWebRequest request)
-        {
-            var taskComplete = new TaskCompletionSource<HttpWebResponse>();
-            request.BeginGetResponse(asyncResponse =>
-            {
-                try
-                {
-                    HttpWebRequest responseRequest = (HttpWebRequest)asyncResponse.AsyncState;
-                    HttpWebResponse someResponse = (HttpWebResponse)responseRequest.EndGetResponse(asyncResponse);
-                    taskComplete.TrySetResult(someResponse);
-                }
-                catch (WebException webExc)
-                {
-                    // An error status still completes the task with the server's response; when
-                    // the request failed with no response, the result is null and callers must
-                    // handle it.
-                    HttpWebResponse failedResponse = (HttpWebResponse)webExc.Response;
-                    taskComplete.TrySetResult(failedResponse);
-                }
-            }, request);
-            return taskComplete.Task;
-        }
-        #endregion
-    }
- 
-    /// <summary>
-    /// HTTP verb strings for HttpWebRequest.Method, which takes a string.
-    /// </summary>
-    public static class HttpMethod
-    {
-        public static string Head
-        {
-            get { return "HEAD"; }
-        }
+	/// <summary>
+	/// Each instance keeps one timer and one current request. When the timer fires it aborts
+	/// whichever request was started last, so a second call before the first finishes replaces the
+	/// request the timer will abort.
+	/// </summary>
+	public class HttpHelper
+	{
+		private const string EXCEPTION_NULL_VALUE_MESSAGE = "Return Value is NULL";
+		private DispatcherTimer _timeoutTimer;
+		private HttpWebRequest _request;
 
-        public static string Post
-        {
-            get { return "POST"; }
-        }
+		/// <summary>
+		/// Timeout is in whole seconds; the default 2 gives a two-second interval.
+		/// </summary>
+		public HttpHelper(int timeout = 2)
+		{
+			_timeoutTimer = new DispatcherTimer();
+			_timeoutTimer.Tick += timeoutTimer_Tick;
+			_timeoutTimer.Interval = new TimeSpan(0, 0, 0, timeout, 0);
+		}
 
-        public static string Put
-        {
-            get { return "PUT"; }
-        }
+		#region Private functions
 
-        public static string Get
-        {
-            get { return "GET"; }
-        }
+		/// <summary>
+		/// The timer stops itself first so it fires once per Start. Aborting makes the pending
+		/// GetResponseAsync throw, which the catch turns into an ArgumentException.
+		/// </summary>
+		void timeoutTimer_Tick(object sender, object e)
+		{
+			_timeoutTimer.Stop();
 
-        public static string Delete
-        {
-            get { return "DELETE"; }
-        }
+			if (_request != null)
+			{
+				_request.Abort();
+			}
+		}
 
-        public static string Trace
-        {
-            get { return "TRACE"; }
-        }
+		#endregion
 
-        public static string Options
-        {
-            get { return "OPTIONS"; }
-        }
+		#region Public functions
 
-        public static string Connect
-        {
-            get { return "CONNECT"; }
-        }
+		/// <summary>
+		/// Network and read failures are wrapped, but deserialization runs outside the try.
+		/// Malformed JSON therefore surfaces as a Newtonsoft exception, not an ArgumentException.
+		/// </summary>
+		public async Task<List<T>> GetDataFromJsonWeb<T>(string urlToCall)
+		{
+			List<T> result;
+			string res;
 
-        public static string Patch
-        {
-            get { return "PATCH"; }
-        }
-    }
-} 
+			// try catch des que l'on fait quelque de risqué (UI, call web service, call database...)
+			try
+			{
+				_timeoutTimer.Start();
+				_request = (HttpWebRequest)WebRequest.Create(urlToCall);
+				_request.Method = HttpMethod.Get;
+				WebResponse rep = await _request.GetResponseAsync();
+				HttpWebResponse httpWebRespons = (HttpWebResponse)rep;
+
+				using (StreamReader streamReader = new StreamReader(httpWebRespons.GetResponseStream()))
+				{
+					// Lecture de la réponse.
+					res = streamReader.ReadToEnd();
+				}
+
+				// Rewrites "=" between quoted tokens into ":" so key="value" pairs become JSON.
+				// For example, {"a"="b"} becomes {"a":"b"}.
+				res = res.Replace("\"=\"", "\":\"");
+			}
+			catch (Exception)
+			{
+				// Every failure, including the timeout abort and error HTTP statuses, becomes the
+				// same ArgumentException, and the inner exception is not kept.
+				throw new ArgumentException("WS (GetDataFromJsonWeb) exeption", EXCEPTION_NULL_VALUE_MESSAGE);
+			}
+
+			// Déserialisation de la réponse
+			result = JsonConvert.DeserializeObject<List<T>>(res, new JsonSerializerSettings());
+
+			return result;
+		}
+
+		public async Task<string> GetStringFromWeb(string urlToCall)
+		{
+			string result;
+
+			// try catch des que l'on fait quelque de risqué (UI, call web service, call database...)
+			try
+			{
+				_timeoutTimer.Start();
+				_request = (HttpWebRequest)WebRequest.Create(urlToCall);
+				_request.Method = HttpMethod.Get;
+
+				WebResponse rep = await _request.GetResponseAsync();
+				HttpWebResponse httpWebRespons = (HttpWebResponse)rep;
+
+				using (StreamReader streamReader = new StreamReader(httpWebRespons.GetResponseStream()))
+				{
+					result = streamReader.ReadToEnd();
+				}
+			}
+			catch (Exception)
+			{
+				throw new ArgumentException("WS (GetStringFromWeb) exeption", EXCEPTION_NULL_VALUE_MESSAGE);
+			}
+
+			return result;
+		}
+
+		#endregion
+	}
+}
