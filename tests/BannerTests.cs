@@ -125,7 +125,7 @@ namespace Tests
             Assert.Equal("key", request.Query["appKey"]);
             Assert.Equal("8.10", request.Query["osVersion"]);
             Assert.Equal("480", request.Query["screenWidth"]);
-            Assert.True(TestServer.WaitFor(() => SettingsManager2.GetSettings("8.1.0.0", false).IsInstallationReported == true));
+            Assert.True(TestServer.WaitFor(() => SettingsManager.GetSettings("8.1.0.0", false).IsInstallationReported == true));
 
             Window.Current.Content = null;
             layoutRoot.Children.Clear();
@@ -205,7 +205,7 @@ namespace Tests
             Next(loaded);
 
             Window.Current.Tap(AdCenter);
-            Assert.Equal(1, SettingsManager2.GetSettings("8.1.0.0", false).ClickedAdId);
+            Assert.Equal(1, SettingsManager.GetSettings("8.1.0.0", false).ClickedAdId);
             Thread.Sleep(1100);
             Window.Current.Tap(Logo);
             Assert.Equal(new[] { "ms-windows-store:PDP?PFN=store-app-1", "http://www.telvovan.example/?utm_source=win8sdkxaml&utm_medium=logo&utm_campaign=win8sdk" },
@@ -216,7 +216,7 @@ namespace Tests
             Place();
             var click = TestServer.WaitFor(() => server.Received.FirstOrDefault(r => r.Path == "/Serve2/LogAdClick"));
             Assert.Equal("1", click.Query["textAdId"]);
-            Assert.True(TestServer.WaitFor(() => SettingsManager2.GetSettings("8.1.0.0", false).ClickedAdId == null));
+            Assert.True(TestServer.WaitFor(() => SettingsManager.GetSettings("8.1.0.0", false).ClickedAdId == null));
         }
 
         [Fact]
@@ -235,7 +235,7 @@ namespace Tests
         {
             var cover = new Border { Background = new SolidColorBrush(Windows.UI.Colors.Black), Width = 50, Height = 50, HorizontalAlignment = HorizontalAlignment.Left, VerticalAlignment = VerticalAlignment.Top, Margin = new Thickness(150, 90, 0, 0) };
             AdControl control = null;
-            var covered = Record<AdCoveredEventArgs2>(h => Place(c => { control = c; c.IsTest = true; c.AdCovered += h; }));
+            var covered = Record<AdCoveredEventArgs>(h => Place(c => { control = c; c.IsTest = true; c.AdCovered += h; }));
             var errors = Record<AdLoadingErrorEventArgs2>(h => control.AdLoadingError += h);
             MessageDialog.HoldOpen = true;
             try
@@ -280,7 +280,7 @@ namespace Tests
 
             Assert.Equal(TrackingState.DoneReporting, TrackingManager.State);
             var install = TestServer.WaitFor(() => server.Received.FirstOrDefault(r => r.Path == "/Serve2/LogInstallation"));
-            Assert.Equal(SettingsManager2.GetSettings("8.1.0.0", false).InstallationId.ToString("N"), install.Query["installationId"]);
+            Assert.Equal(SettingsManager.GetSettings("8.1.0.0", false).InstallationId.ToString("N"), install.Query["installationId"]);
 
             ApplicationData.Current.LocalSettings.DeleteContainer("_TelvoVan");
             server.Clear();

@@ -41,11 +41,11 @@ namespace Tests
             };
         }
 
-        private static NetworkManager2 BannerManager()
+        private static NetworkManager BannerManager()
         {
-            var manager = new NetworkManager2("9.0.0.5") { AppKey = "key", AdUnitId = "unit", IsTest = true, OsVersion = "8.10" };
-            manager.InstallationId = SettingsManager2.GetSettings("8.1.0.0", false).InstallationId.ToString("N");
-            manager.InstallationInfo = SettingsManager2.GetInstallationInfo("app", "unit", manager.InstallationId, "UWPXAML", "9.0.0.5");
+            var manager = new NetworkManager("9.0.0.5") { AppKey = "key", AdUnitId = "unit", IsTest = true, OsVersion = "8.10" };
+            manager.InstallationId = SettingsManager.GetSettings("8.1.0.0", false).InstallationId.ToString("N");
+            manager.InstallationInfo = SettingsManager.GetInstallationInfo("app", "unit", manager.InstallationId, "UWPXAML", "9.0.0.5");
             manager.screenInformation = new ScreenInformation2 { Width = 480, Height = 800, DPI = 233, Diagonal = 4.0, ResolutionScale = 100 };
             return manager;
         }
@@ -75,24 +75,24 @@ namespace Tests
         {
             ApplicationData.Current.LocalSettings.DeleteContainer("_TelvoVan");
 
-            var created = SettingsManager2.GetSettings("1", false);
+            var created = SettingsManager.GetSettings("1", false);
             Assert.Null(created.IsInstallationReported);
-            Assert.Equal(created.InstallationId, SettingsManager2.GetSettings("2", false).InstallationId);
+            Assert.Equal(created.InstallationId, SettingsManager.GetSettings("2", false).InstallationId);
             created.IsInstallationReported = true;
             created.ClickedAdId = 5;
             created.ViewMode = "Portrait";
-            SettingsManager2.SaveSettings(created);
-            var read = SettingsManager2.GetSettings("1", true);
+            SettingsManager.SaveSettings(created);
+            var read = SettingsManager.GetSettings("1", true);
             Assert.Equal(created.InstallationId, read.InstallationId);
             Assert.Equal(true, read.IsInstallationReported);
             Assert.Equal(5, read.ClickedAdId);
             Assert.Equal("Portrait", read.ViewMode);
 
             read.IsInstallationReported = false;
-            SettingsManager2.SaveSettings(read);
-            Assert.Null(SettingsManager2.GetSettings("1", true).IsInstallationReported);
+            SettingsManager.SaveSettings(read);
+            Assert.Null(SettingsManager.GetSettings("1", true).IsInstallationReported);
 
-            var reset = SettingsManager2.GetSettings("2", true);
+            var reset = SettingsManager.GetSettings("2", true);
             Assert.NotEqual(created.InstallationId, reset.InstallationId);
             Assert.Null(reset.ClickedAdId);
         }
@@ -113,7 +113,7 @@ namespace Tests
         [Fact]
         public void InstallationInfoComesFromTheDevice()
         {
-            var info = SettingsManager2.GetInstallationInfo("app", "unit", "id", "UWPXAML", "9.0.0.5");
+            var info = SettingsManager.GetInstallationInfo("app", "unit", "id", "UWPXAML", "9.0.0.5");
             var interstitial = InterstitialSettingsManager2.GetInstallationInfo("id", "UWPXAML", "9.0.0.5");
 
             foreach (var installation in new[] { info, interstitial })
@@ -330,7 +330,7 @@ namespace Tests
         [Fact]
         public void ActionManagerLaunchesAndIgnoresTapsWithinASecond()
         {
-            var actions = new ActionManager2();
+            var actions = new ActionManager();
             Launcher.Launched.Clear();
 
             actions.DisplayWebPageFromString("advertiser.example/page");
@@ -350,12 +350,12 @@ namespace Tests
             MessageDialog.HoldOpen = true;
             try
             {
-                await DialogHelper2.DisplayDialog(InternalCoveredState.Transparent, null);
-                await DialogHelper2.DisplayDialog(InternalCoveredState.Resized, null);
+                await DialogHelper.DisplayDialog(InternalCoveredState.Transparent, null);
+                await DialogHelper.DisplayDialog(InternalCoveredState.Resized, null);
                 Assert.Equal(new[] { "TelvoVan ad control is transparent. Make sure the control opacity is more than 0.9." }, MessageDialog.Shown);
 
                 MessageDialog.PressFirstCommand();
-                await DialogHelper2.DisplayDialog(InternalCoveredState.FullyVisible, null);
+                await DialogHelper.DisplayDialog(InternalCoveredState.FullyVisible, null);
                 Assert.StartsWith("Some element is covering", MessageDialog.Shown.Last());
             }
             finally

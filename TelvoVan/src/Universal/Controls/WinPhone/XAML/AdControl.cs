@@ -61,7 +61,7 @@ namespace TelvoVan.Universal.Controls.WinPhone.XAML
         /// <summary>
         /// Notifies about the covered state of the control
         /// </summary>
-        public event EventHandler<AdCoveredEventArgs2> AdCovered;
+        public event EventHandler<AdCoveredEventArgs> AdCovered;
 
         /// <summary>
         /// Notifies when there is no ad
@@ -131,8 +131,8 @@ namespace TelvoVan.Universal.Controls.WinPhone.XAML
         private bool CachedAdUsed;
 
         private ControlSettings3 controlSettings;
-        private readonly NetworkManager2 networkManager;
-        private readonly ActionManager2 actionManager;
+        private readonly NetworkManager networkManager;
+        private readonly ActionManager actionManager;
 
         private InstallationInfo3 installationInfo;
         private TextAdInfo currentAdInfo;
@@ -167,14 +167,14 @@ namespace TelvoVan.Universal.Controls.WinPhone.XAML
         {
             DefaultStyleKey = typeof(AdControl);
 
-            networkManager = new NetworkManager2(ControlVersion);
+            networkManager = new NetworkManager(ControlVersion);
             networkManager.AdLoaded += OnNetworkManagerAdLoaded;
             networkManager.AdLoadingError += OnNetworkManagerAdLoadingError;
             networkManager.NoAd += OnNetworkManagerNoAd;
             networkManager.ImageLoaded += OnNetworkManagerImageLoaded;
             networkManager.InstallationLogCompleted += OnInstallationLogCompleted;
             networkManager.ClickLogCompleted += OnClickLoadCompleted;
-            actionManager = new ActionManager2();
+            actionManager = new ActionManager();
 
             Loaded += OnLoaded;
             Unloaded += OnUnloaded;
@@ -200,10 +200,10 @@ namespace TelvoVan.Universal.Controls.WinPhone.XAML
         {
             if (!Windows.ApplicationModel.DesignMode.DesignModeEnabled)
             {
-                controlSettings = SettingsManager2.GetSettings("8.1.0.0", ResetConfig);
+                controlSettings = SettingsManager.GetSettings("8.1.0.0", ResetConfig);
 
                 networkManager.InstallationId = controlSettings.InstallationId.ToString("N");
-                installationInfo = SettingsManager2.GetInstallationInfo(this.AppId,
+                installationInfo = SettingsManager.GetInstallationInfo(this.AppId,
                     this.AdUnitId, networkManager.InstallationId, DevPlatform,
                     networkManager.ControlVersion);
 
@@ -698,7 +698,7 @@ namespace TelvoVan.Universal.Controls.WinPhone.XAML
                     var handler = this.AdCovered;
                     if (handler != null)
                     {
-                        handler(this, new AdCoveredEventArgs2(obstructionElement));
+                        handler(this, new AdCoveredEventArgs(obstructionElement));
                     }
 
                 }
@@ -1193,7 +1193,7 @@ namespace TelvoVan.Universal.Controls.WinPhone.XAML
                     // explains the setup problem. MessageDialogClosed restarts both timers.
                     loadingTimer.Stop();
                     loggingTimer.Stop();
-                    await DialogHelper2.DisplayDialog((InternalCoveredState)adCoveredState, MessageDialogClosed);
+                    await DialogHelper.DisplayDialog((InternalCoveredState)adCoveredState, MessageDialogClosed);
                 }
             }
         }
@@ -1209,7 +1209,7 @@ namespace TelvoVan.Universal.Controls.WinPhone.XAML
             controlSettings.IsInstallationReported = true;
             try
             {
-                SettingsManager2.SaveSettings(controlSettings);
+                SettingsManager.SaveSettings(controlSettings);
             }
             catch
             {
@@ -1259,7 +1259,7 @@ namespace TelvoVan.Universal.Controls.WinPhone.XAML
 
             try
             {
-                SettingsManager2.SaveSettings(controlSettings);
+                SettingsManager.SaveSettings(controlSettings);
             }
             catch
             {
@@ -1273,7 +1273,7 @@ namespace TelvoVan.Universal.Controls.WinPhone.XAML
             controlSettings.ViewMode = ApplicationView.GetForCurrentView().Orientation.ToString();
             try
             {
-                SettingsManager2.SaveSettings(controlSettings);
+                SettingsManager.SaveSettings(controlSettings);
             }
             catch
             {

@@ -65,14 +65,14 @@ namespace TelvoVan.Universal.Controls.WinPhone.XAML.Tracking
         private static void ProceedTracking(string appId, string AppKey)
         {
             State = TrackingState.Running;
-            var networkManager = new global::TelvoVan.Universal.WinPhone.WinRT.Core.NetworkManager2();
+            var networkManager = new global::TelvoVan.Universal.WinPhone.WinRT.Core.NetworkManager();
             // Subscribing before ReportInstallation means a completion raised during the call is
             // not missed.
             networkManager.InstallationLogCompleted += new EventHandler<object>(networkManager_InstallationLogCompleted);
-            controlSettings = global::TelvoVan.Universal.WinPhone.WinRT.Core.SettingsManager2.GetSettings("8.1.0.0", false);
+            controlSettings = global::TelvoVan.Universal.WinPhone.WinRT.Core.SettingsManager.GetSettings("8.1.0.0", false);
             // The "N" format gives 32 hex digits with no hyphens.
             networkManager.InstallationId = controlSettings.InstallationId.ToString("N");
-            global::TelvoVan.Universal.WinPhone.WinRT.Models.InstallationInfo3 installationInfo = global::TelvoVan.Universal.WinPhone.WinRT.Core.SettingsManager2.GetInstallationInfo(appId, AppKey, networkManager.InstallationId, TrackingManager.DEV_PLATFORM, TrackingManager.ControlVersion);
+            global::TelvoVan.Universal.WinPhone.WinRT.Models.InstallationInfo3 installationInfo = global::TelvoVan.Universal.WinPhone.WinRT.Core.SettingsManager.GetInstallationInfo(appId, AppKey, networkManager.InstallationId, TrackingManager.DEV_PLATFORM, TrackingManager.ControlVersion);
             networkManager.InstallationInfo = installationInfo;
             // The report is sent only while the flag has never been set. Once the handler has
             // saved true, later runs skip it.
@@ -94,7 +94,7 @@ namespace TelvoVan.Universal.Controls.WinPhone.XAML.Tracking
             try
             {
                 controlSettings.IsInstallationReported = true;
-                global::TelvoVan.Universal.WinPhone.WinRT.Core.SettingsManager2.SaveSettings(controlSettings);
+                global::TelvoVan.Universal.WinPhone.WinRT.Core.SettingsManager.SaveSettings(controlSettings);
             }
             catch
             {

@@ -14,7 +14,7 @@ namespace TelvoVan.Universal.WinPhone.WinRT.Core
     [ThreadingAttribute(ThreadingModel.Both)]
     [VersionAttribute(150994949u)]
     [ActivatableAttribute(150994949u)]
-    internal sealed class ActionManager2 : IActionManagerClass
+    internal sealed class ActionManager : IActionManagerClass
     {
         DateTime lastClickHandled = DateTime.MinValue;
         public async void DisplayStore(string marketplaceAppId)

@@ -8,12 +8,12 @@ namespace TelvoVan.Universal.WinPhone.WinRT.Core
     [ThreadingAttribute(ThreadingModel.Both)]
     [VersionAttribute(150994949u)]
     [Activatable(typeof(IAdCoveredEventArgsFactory), 150994949u)]
-    public sealed partial class AdCoveredEventArgs2 : IAdCoveredEventArgsClass
+    public sealed partial class AdCoveredEventArgs : IAdCoveredEventArgsClass
     {
         /// <summary>
         /// Carries the element found covering the ad control.
         /// </summary>
-        public AdCoveredEventArgs2([In] FrameworkElement culpritElement)
+        public AdCoveredEventArgs([In] FrameworkElement culpritElement)
         {
             this.CulpritElement = culpritElement;
         }

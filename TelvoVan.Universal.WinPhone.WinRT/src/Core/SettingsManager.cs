@@ -11,7 +11,7 @@ using Windows.Networking.Connectivity;
 
 namespace TelvoVan.Universal.WinPhone.WinRT.Core
 {
-    internal sealed class SettingsManager2
+    internal sealed class SettingsManager
     {
         /// <summary>
         /// Builds installation details from the arguments and the device. Any exception stops the

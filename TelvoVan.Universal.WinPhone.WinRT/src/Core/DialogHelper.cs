@@ -20,7 +20,7 @@ namespace TelvoVan.Universal.WinPhone.WinRT.Core
     [VersionAttribute(150994949u)]
     [ActivatableAttribute(150994949u)]
     [Static(typeof(IDialogHelperStatic), 150994949u)]
-    internal sealed class DialogHelper2 : IDialogHelperClass
+    internal sealed class DialogHelper : IDialogHelperClass
     {
         static bool isShowing;
         private static async Task<object> DisplayDialogAsync(InternalCoveredState adCoveredState, UICommandInvokedHandler closedHandler)

@@ -17,7 +17,7 @@ namespace TelvoVan.Universal.WinPhone.WinRT.Core
     /// <summary>
     /// A runtime class that supports INetworkManagerClass interface.
     /// </summary>
-    internal sealed partial class NetworkManager2 : INetworkManagerClass
+    internal sealed partial class NetworkManager : INetworkManagerClass
     {
         public InstallationInfo3 InstallationInfo { get; set; }
         public String InstallationId { get; set; }
@@ -41,10 +41,10 @@ namespace TelvoVan.Universal.WinPhone.WinRT.Core
         /// <summary>
         /// Default constructor for the runtime class. Initializes a new instance of the runtime class.
         /// </summary>
-        public NetworkManager2() {
+        public NetworkManager() {
         }
         
-        public NetworkManager2([In] String controlVersion)
+        public NetworkManager([In] String controlVersion)
         {
             ControlVersion = controlVersion;
         }
