@@ -70,7 +70,7 @@ namespace TelvoVan.Universal.WinPhone.WinRT.Core
             arguments.Add(new KeyValuePair<string, string>("UICulture", InstallationInfo.UICulture));
             arguments.Add(new KeyValuePair<string, string>("ConnectionType", InstallationInfo.ConnectionType));
             arguments.Add(new KeyValuePair<string, string>("MobileOperator", InstallationInfo.MobileOperator));
-            arguments.Add(new KeyValuePair<string, string>("ProcessorArchitecture", InstallationInfo.ProcessorArchicture.ToString()));
+            arguments.Add(new KeyValuePair<string, string>("ProcessorArchitecture", InstallationInfo.ProcessorArchitecture.ToString()));
             arguments.Add(new KeyValuePair<string, string>("PreferredLanguage", InstallationInfo.PreferredLanguage));
 
             if (ScreenInformation != null)
@@ -412,7 +412,7 @@ namespace TelvoVan.Universal.WinPhone.WinRT.Core
             // Environment.TickCount gives each click URI a different value, so an HTTP cache never
             // treats two clicks as the same request.
             queryBuilder.AddArgument("nocache", Environment.TickCount.ToString());
-            queryBuilder.AddArgument("processorArchitecture", InstallationInfo.ProcessorArchicture.ToString());
+            queryBuilder.AddArgument("processorArchitecture", InstallationInfo.ProcessorArchitecture.ToString());
             // Hashing the store app id together with the installation id ties this value to both
             // the app and the device installation. For example, "A1" and "42" are joined as "A142"
             // before hashing.

@@ -54,26 +54,26 @@ namespace TelvoVan.Universal.WinPhone.WinRT.Core
         {
             get
             {
-                var platform = "";
+                var host = "";
                 switch (InstallationInfo.DevPlatform)
                 {
                     case "UWXAML":
-                        platform = "swu-x.adserver.example/ServeWin";
+                        host = "swu-x.adserver.example/ServeWin";
                         break;
                     case "UWPXAML":
-                        platform = "su-x.adserver.example/Serve2";
+                        host = "su-x.adserver.example/Serve2";
                         break;
                     case "UWJS":
-                        platform = "swu-j.adserver.example/ServeWin";
+                        host = "swu-j.adserver.example/ServeWin";
                         break;
                     case "UWPJS":
-                        platform = "su-j.adserver.example/Serve2";
+                        host = "su-j.adserver.example/Serve2";
                         break;
                     default:
-                        platform = "su-x.adserver.example/Serve2";
+                        host = "su-x.adserver.example/Serve2";
                         break;
                 }
-                return platform;
+                return host;
             }
         }
 
@@ -122,7 +122,7 @@ namespace TelvoVan.Universal.WinPhone.WinRT.Core
             if (!string.IsNullOrEmpty(AdvertisingManager.AdvertisingId))
                 query.AddArgument("advertisingId", AdvertisingManager.AdvertisingId);
 
-            query.AddArgument("processorArchitecture", InstallationInfo.ProcessorArchicture.ToString());
+            query.AddArgument("processorArchitecture", InstallationInfo.ProcessorArchitecture.ToString());
 
             uriBuilder.Query = query.ToString();
             return uriBuilder.Uri;
@@ -163,7 +163,7 @@ namespace TelvoVan.Universal.WinPhone.WinRT.Core
             query.AddArgument("adId", ad.AdId.ToString());
             query.AddArgument("time", ad.Time.ToString());
             query.AddArgument("nocache", Environment.TickCount.ToString());
-            query.AddArgument("processorArchitecture", InstallationInfo.ProcessorArchicture.ToString());
+            query.AddArgument("processorArchitecture", InstallationInfo.ProcessorArchitecture.ToString());
 
             query.AddArgument("m", HashGenerator.Generate(string.Format("{0}{1}", CurrentApp.AppId, InstallationInfo.InstallationId)));
 
@@ -215,7 +215,7 @@ namespace TelvoVan.Universal.WinPhone.WinRT.Core
             query.AddArgument("uiCulture", InstallationInfo.UICulture);
             query.AddArgument("mobileOperator", InstallationInfo.MobileOperator);
             query.AddArgument("connectionType", InstallationInfo.ConnectionType);            
-            query.AddArgument("processorArchitecture", InstallationInfo.ProcessorArchicture.ToString());
+            query.AddArgument("processorArchitecture", InstallationInfo.ProcessorArchitecture.ToString());
             
             query.AddArgument("m", HashGenerator.Generate(string.Format("{0}{1}", CurrentApp.AppId, InstallationInfo.InstallationId)));
 
@@ -266,7 +266,7 @@ namespace TelvoVan.Universal.WinPhone.WinRT.Core
             query.AddArgument("mobileOperator", InstallationInfo.MobileOperator);
             query.AddArgument("connectionType", InstallationInfo.ConnectionType);
             query.AddArgument("nocache", Environment.TickCount.ToString());
-            query.AddArgument("processorArchitecture", InstallationInfo.ProcessorArchicture.ToString());
+            query.AddArgument("processorArchitecture", InstallationInfo.ProcessorArchitecture.ToString());
             
             query.AddArgument("m", HashGenerator.Generate(string.Format("{0}{1}", CurrentApp.AppId, InstallationInfo.InstallationId)));
 

@@ -16,25 +16,25 @@ namespace TelvoVan.Universal.WinPhone.WinRT.Core
         private static Rect FixBoundsOrientation(Rect bounds)
         {
             ApplicationViewOrientation orientation = ApplicationView.GetForCurrentView().Orientation;
-            Rect newBond = new Rect();
+            Rect newBounds = new Rect();
 
             switch (orientation)
             {
                 case ApplicationViewOrientation.Landscape:
-                    newBond.Width = bounds.Height;
-                    newBond.Height = bounds.Width;
+                    newBounds.Width = bounds.Height;
+                    newBounds.Height = bounds.Width;
                     break;
                 case ApplicationViewOrientation.Portrait:
-                    newBond.Width = bounds.Width;
-                    newBond.Height = bounds.Height;
+                    newBounds.Width = bounds.Width;
+                    newBounds.Height = bounds.Height;
                     break;
                 default:
-                    newBond.Width = bounds.Width;
-                    newBond.Height = bounds.Height;
+                    newBounds.Width = bounds.Width;
+                    newBounds.Height = bounds.Height;
                     break;
             }
 
-            return newBond;
+            return newBounds;
 
         }
         /// <summary>
@@ -53,21 +53,21 @@ namespace TelvoVan.Universal.WinPhone.WinRT.Core
         /// <summary>
         /// Converts view pixels to raw pixels by the scale factor.
         /// </summary>
-        public static double GetWidth([In] Rect bound, [In] double RawPixelsPerViewPixels)
+        public static double GetWidth([In] Rect bound, [In] double rawPixelsPerViewPixels)
         {
-            return RawPixelsPerViewPixels * bound.Width;
+            return rawPixelsPerViewPixels * bound.Width;
         }
 
-        public static double GetHeight([In] Rect bound, [In] double RawPixelsPerViewPixelss)
+        public static double GetHeight([In] Rect bound, [In] double rawPixelsPerViewPixels)
         {
-            return RawPixelsPerViewPixelss * bound.Height ;
+            return rawPixelsPerViewPixels * bound.Height ;
         }
 
         /// <summary>
         /// Reads the horizontal raw DPI of the current view, so it must run where a current view
         /// exists.
         /// </summary>
-        public static double GetDPI([In] Rect bound, [In] double RawPixelsPerViewPixelss)
+        public static double GetDPI([In] Rect bound, [In] double rawPixelsPerViewPixels)
         {
             return DisplayInformation.GetForCurrentView().RawDpiX;
         }

@@ -106,6 +106,6 @@ namespace TelvoVan.Universal.WinPhone.WinRT.Models
         /// <summary>
         /// Gets or sets the processor architecture
         /// </summary>
-        public ushort ProcessorArchicture { get; set; }
+        public ushort ProcessorArchitecture { get; set; }
     }
 }

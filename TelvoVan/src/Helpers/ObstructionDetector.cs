@@ -25,13 +25,13 @@ namespace TelvoVan.Helpers
         /// </summary>
         public static bool IsElementScaled(FrameworkElement uiElement)
         {
-            var t = uiElement.TransformToVisual(Window.Current.Content);
-            var r = t.TransformBounds(new Rect(0, 0, uiElement.ActualWidth, uiElement.ActualHeight));
+            var transform = uiElement.TransformToVisual(Window.Current.Content);
+            var bounds = transform.TransformBounds(new Rect(0, 0, uiElement.ActualWidth, uiElement.ActualHeight));
 
-            return (Math.Round(uiElement.ActualHeight) != Math.Round(r.Height) ||
-                    Math.Round(uiElement.ActualWidth) != Math.Round(r.Width)) &&
-                   (Math.Round(uiElement.ActualHeight) != Math.Round(r.Width) ||
-                    Math.Round(uiElement.ActualWidth) != Math.Round(r.Height));
+            return (Math.Round(uiElement.ActualHeight) != Math.Round(bounds.Height) ||
+                    Math.Round(uiElement.ActualWidth) != Math.Round(bounds.Width)) &&
+                   (Math.Round(uiElement.ActualHeight) != Math.Round(bounds.Width) ||
+                    Math.Round(uiElement.ActualWidth) != Math.Round(bounds.Height));
         }
 
         private static Page GetPage(DependencyObject target)
@@ -120,16 +120,16 @@ namespace TelvoVan.Helpers
         /// </summary>
         private static bool IsElementOnTop(Frame frame, Page page, FrameworkElement firstElement, FrameworkElement secondElement)
         {
-            GeneralTransform a1 = firstElement.TransformToVisual(frame);
-            GeneralTransform a2 = secondElement.TransformToVisual(frame);
+            GeneralTransform firstTransform = firstElement.TransformToVisual(frame);
+            GeneralTransform secondTransform = secondElement.TransformToVisual(frame);
 
-            Rect textRect = a1.TransformBounds(new Rect(0, 0, firstElement.ActualWidth, firstElement.ActualHeight));
-            Rect rectRect = a2.TransformBounds(new Rect(0, 0, secondElement.ActualWidth, secondElement.ActualHeight));
+            Rect firstRect = firstTransform.TransformBounds(new Rect(0, 0, firstElement.ActualWidth, firstElement.ActualHeight));
+            Rect secondRect = secondTransform.TransformBounds(new Rect(0, 0, secondElement.ActualWidth, secondElement.ActualHeight));
 
             IEnumerable<UIElement> elementsInHostCoordinates1 =
-                VisualTreeHelper.FindElementsInHostCoordinates(textRect, page);
+                VisualTreeHelper.FindElementsInHostCoordinates(firstRect, page);
             IEnumerable<UIElement> elementsInHostCoordinates2 =
-                VisualTreeHelper.FindElementsInHostCoordinates(rectRect, page);
+                VisualTreeHelper.FindElementsInHostCoordinates(secondRect, page);
 
             var list1 = elementsInHostCoordinates1.ToList();
             var list2 = elementsInHostCoordinates2.ToList();
@@ -145,13 +145,13 @@ namespace TelvoVan.Helpers
         {
             culpritElement = null;
 
-            GeneralTransform a = marker.TransformToVisual(frame);
+            GeneralTransform markerTransform = marker.TransformToVisual(frame);
             // The hit area is inset by 1 px on each side, so an element that only touches the
             // marker's edge is not counted.
-            Rect r = a.TransformBounds(new Rect(1, 1, marker.ActualWidth - 2, marker.ActualHeight - 2));
+            Rect hitArea = markerTransform.TransformBounds(new Rect(1, 1, marker.ActualWidth - 2, marker.ActualHeight - 2));
 
             IEnumerable<UIElement> elementsInHostCoordinates =
-                VisualTreeHelper.FindElementsInHostCoordinates(r, page);
+                VisualTreeHelper.FindElementsInHostCoordinates(hitArea, page);
 
             var list = elementsInHostCoordinates.ToList();
 
@@ -188,7 +188,7 @@ namespace TelvoVan.Helpers
         /// </summary>
         private static void AddCollisionMarker(FrameworkElement culpritFrameworkElement)
         {
-            Border c = new Border
+            Border collisionMarker = new Border
             {
                 Background = new SolidColorBrush(Color.FromArgb(200, 255, 0, 0)),
                 Margin = culpritFrameworkElement.Margin,
@@ -200,13 +200,13 @@ namespace TelvoVan.Helpers
                 RenderTransformOrigin = culpritFrameworkElement.RenderTransformOrigin
             };
 
-            c.SetValue(Grid.RowProperty, culpritFrameworkElement.GetValue(Grid.RowProperty));
-            c.SetValue(Grid.ColumnProperty, culpritFrameworkElement.GetValue(Grid.ColumnProperty));
-            c.SetValue(Canvas.ZIndexProperty, (int)culpritFrameworkElement.GetValue(Canvas.ZIndexProperty) + 1);
+            collisionMarker.SetValue(Grid.RowProperty, culpritFrameworkElement.GetValue(Grid.RowProperty));
+            collisionMarker.SetValue(Grid.ColumnProperty, culpritFrameworkElement.GetValue(Grid.ColumnProperty));
+            collisionMarker.SetValue(Canvas.ZIndexProperty, (int)culpritFrameworkElement.GetValue(Canvas.ZIndexProperty) + 1);
 
             if (!(culpritFrameworkElement.Parent is Panel)) return;
             var panel = (Panel)culpritFrameworkElement.Parent;
-            panel.Children.Add(c);
+            panel.Children.Add(collisionMarker);
         }
 
         /// <summary>

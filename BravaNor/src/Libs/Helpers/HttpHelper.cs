@@ -64,10 +64,9 @@ namespace BravaNor.Libs.Helpers
 				_timeoutTimer.Start();
 				_request = (HttpWebRequest)WebRequest.Create(urlToCall);
 				_request.Method = HttpMethod.Get;
-				WebResponse rep = await _request.GetResponseAsync();
-				HttpWebResponse httpWebRespons = (HttpWebResponse)rep;
+				HttpWebResponse httpWebResponse = (HttpWebResponse)await _request.GetResponseAsync();
 
-				using (StreamReader streamReader = new StreamReader(httpWebRespons.GetResponseStream()))
+				using (StreamReader streamReader = new StreamReader(httpWebResponse.GetResponseStream()))
 				{
 					// Lecture de la réponse.
 					res = streamReader.ReadToEnd();
@@ -101,10 +100,9 @@ namespace BravaNor.Libs.Helpers
 				_request = (HttpWebRequest)WebRequest.Create(urlToCall);
 				_request.Method = HttpMethod.Get;
 
-				WebResponse rep = await _request.GetResponseAsync();
-				HttpWebResponse httpWebRespons = (HttpWebResponse)rep;
+				HttpWebResponse httpWebResponse = (HttpWebResponse)await _request.GetResponseAsync();
 
-				using (StreamReader streamReader = new StreamReader(httpWebRespons.GetResponseStream()))
+				using (StreamReader streamReader = new StreamReader(httpWebResponse.GetResponseStream()))
 				{
 					result = streamReader.ReadToEnd();
 				}

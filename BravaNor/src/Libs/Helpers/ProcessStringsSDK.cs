@@ -35,12 +35,12 @@ namespace BravaNor.Libs.Helpers
 		public bool IsEuropeanRegion()
 		{
 			// Exact, case-sensitive match against the current region's two-letter code.
-			string[] ED = { "AD", "AL", "AN", "AT", "BA", "BE", "BG", "BY", "CH", "CS", "CY", "CZ", "DE", "DK", "EE", "ES", "FI", "FK", "FO", "FR", "GB", "GF", "GI", "GL", "GP", "GR", "HR", "HU", "IE", "IS", "IT", "LI", "LT", "LU", "LV", "MC", "MD", "MK", "MQ", "MT", "NC", "NF", "NL", "NO", "PF", "PL", "PT", "RO", "SE", "SI", "SK", "SM", "TR", "UA", "VA", "YU" };
-			string IsoCode = RegionInfo.CurrentRegion.TwoLetterISORegionName;
+			string[] europeanRegionCodes = { "AD", "AL", "AN", "AT", "BA", "BE", "BG", "BY", "CH", "CS", "CY", "CZ", "DE", "DK", "EE", "ES", "FI", "FK", "FO", "FR", "GB", "GF", "GI", "GL", "GP", "GR", "HR", "HU", "IE", "IS", "IT", "LI", "LT", "LU", "LV", "MC", "MD", "MK", "MQ", "MT", "NC", "NF", "NL", "NO", "PF", "PL", "PT", "RO", "SE", "SI", "SK", "SM", "TR", "UA", "VA", "YU" };
+			string isoCode = RegionInfo.CurrentRegion.TwoLetterISORegionName;
 
-			foreach (string l in ED)
+			foreach (string regionCode in europeanRegionCodes)
 			{
-				if (String.Compare(IsoCode, l) == 0)
+				if (String.Compare(isoCode, regionCode) == 0)
 				{
 					return true;
 				}

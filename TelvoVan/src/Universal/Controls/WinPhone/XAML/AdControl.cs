@@ -173,7 +173,7 @@ namespace TelvoVan.Universal.Controls.WinPhone.XAML
             networkManager.NoAd += OnNetworkManagerNoAd;
             networkManager.ImageLoaded += OnNetworkManagerImageLoaded;
             networkManager.InstallationLogCompleted += OnInstallationLogCompleted;
-            networkManager.ClickLogCompleted += OnClickLoadCompleted;
+            networkManager.ClickLogCompleted += OnClickLogCompleted;
             actionManager = new ActionManager();
 
             Loaded += OnLoaded;
@@ -638,7 +638,7 @@ namespace TelvoVan.Universal.Controls.WinPhone.XAML
                 // Resized over Transparent over OffScreen over Covered.
                 var state = AdCoveredState.FullyVisible;
 
-                var adAdUnitSizeInPixel = AdSizeConverter.Convert((InternalAdSize)this.AdSize);
+                var adUnitSizeInPixels = AdSizeConverter.Convert((InternalAdSize)this.AdSize);
 
                 if (this.Visibility != Windows.UI.Xaml.Visibility.Visible || !this.IsHitTestVisible)
                 {
@@ -662,8 +662,8 @@ namespace TelvoVan.Universal.Controls.WinPhone.XAML
                 {
                     // A scaled control still passes if its rounded rendered size equals the ad
                     // unit size. Only a real change in size counts as Transformed.
-                    if (Math.Round(this.ActualHeight) != Math.Round(adAdUnitSizeInPixel.Height)
-                        || Math.Round(this.ActualWidth) != Math.Round(adAdUnitSizeInPixel.Width))
+                    if (Math.Round(this.ActualHeight) != Math.Round(adUnitSizeInPixels.Height)
+                        || Math.Round(this.ActualWidth) != Math.Round(adUnitSizeInPixels.Width))
                     {
                         state = AdCoveredState.Resized;
                     }
@@ -905,7 +905,7 @@ namespace TelvoVan.Universal.Controls.WinPhone.XAML
             installationInfo.ViewMode = ApplicationView.GetForCurrentView().Orientation.ToString();
 
             // A click saved before the store was opened is reported on the next load.
-            // OnClickLoadCompleted clears the id afterwards, so it is reported once.
+            // OnClickLogCompleted clears the id afterwards, so it is reported once.
             if (controlSettings.ClickedAdId != null)
             {
                 networkManager.LogPreviousClick((int)controlSettings.ClickedAdId,
@@ -1253,7 +1253,7 @@ namespace TelvoVan.Universal.Controls.WinPhone.XAML
             }
         }
 
-        private void OnClickLoadCompleted(object sender, object e)
+        private void OnClickLogCompleted(object sender, object e)
         {
             controlSettings.ClickedAdId = null;
 

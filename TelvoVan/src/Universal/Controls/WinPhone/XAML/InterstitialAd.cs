@@ -67,7 +67,7 @@ namespace TelvoVan.Universal.Controls.WinPhone.XAML
                 // The device class key is appended last, so the last property of each result is
                 // its class; the filter below depends on that order.
                 var requestedProperties = properties.Concat(new[] { DeviceClassKey });
-                var halDevice = await PnpObject.FindAllAsync(
+                var rootDevices = await PnpObject.FindAllAsync(
                     PnpObjectType.Device,
                     requestedProperties,
                     RootQuery
@@ -75,7 +75,7 @@ namespace TelvoVan.Universal.Controls.WinPhone.XAML
 
                 // Picks the first root-container device whose last property equals the HAL class,
                 // skipping devices with no properties or a null class value.
-                PnpObject result = halDevice.Where(d => d.Properties != null && d.Properties.Any())
+                PnpObject result = rootDevices.Where(d => d.Properties != null && d.Properties.Any())
                     .Select(rootDevice => new
                     {
                         rootDevice,

@@ -10,20 +10,20 @@ namespace TelvoVan.Universal.Controls.WinPhone.XAML
     /// </summary>
     sealed partial class InterstitialUserControl
     {
-        private Storyboard ShowUserControl2;
+        private Storyboard ShowUserControl;
         private Grid grid;
         private Grid innerGrid;
         private Image image;
-        private Grid gridas;
+        private Grid closeOverlay;
 
         private void InitializeComponent()
         {
             Application.LoadComponent(this, new System.Uri("ms-appx:///Universal/Controls/WinPhone/XAML/InterstitialUserControl.xaml"));
-            ShowUserControl2 = (Storyboard)FindName("ShowUserControl2");
+            ShowUserControl = (Storyboard)FindName("ShowUserControl");
             grid = (Grid)FindName("grid");
             innerGrid = (Grid)FindName("innerGrid");
             image = (Image)FindName("image");
-            gridas = (Grid)FindName("gridas");
+            closeOverlay = (Grid)FindName("closeOverlay");
         }
     }
 }

@@ -86,15 +86,15 @@ namespace TelvoVan.Universal.Controls.WinPhone.XAML
             // The close overlay is sized to the image's actual size, which is known only once the
             // image has laid out.
             image.SizeChanged += image_SizeChanged;
-            ShowUserControl2.Begin();
+            ShowUserControl.Begin();
         }
 
         private void image_SizeChanged(object sender, SizeChangedEventArgs e)
         {
             // Matching the image keeps the 48 x 48 close target in the image's top right corner,
             // not the grid's.
-            gridas.Width = image.ActualWidth;
-            gridas.Height = image.ActualHeight;
+            closeOverlay.Width = image.ActualWidth;
+            closeOverlay.Height = image.ActualHeight;
         }
 
         private static Size GetScreenSize()

@@ -98,13 +98,13 @@ namespace TelvoVan.Universal.Controls.WinPhone.XAML
             // Window.Current must exist here, so Initialize has to run on a UI thread with an
             // active window.
             var bounds = Window.Current.Bounds;
-            var RawPixelsPerViewPixel = Windows.Graphics.Display.DisplayInformation.GetForCurrentView().RawPixelsPerViewPixel;
+            var rawPixelsPerViewPixel = Windows.Graphics.Display.DisplayInformation.GetForCurrentView().RawPixelsPerViewPixel;
             ScreenInformation2 screenInformation = new ScreenInformation2
             {
-                Diagonal = ScreenHelper.GetDiagonal(bounds, RawPixelsPerViewPixel),
-                DPI = ScreenHelper.GetDPI(bounds, RawPixelsPerViewPixel),
-                Width = ScreenHelper.GetWidth(bounds, RawPixelsPerViewPixel),
-                Height = ScreenHelper.GetHeight(bounds, RawPixelsPerViewPixel),
+                Diagonal = ScreenHelper.GetDiagonal(bounds, rawPixelsPerViewPixel),
+                DPI = ScreenHelper.GetDPI(bounds, rawPixelsPerViewPixel),
+                Width = ScreenHelper.GetWidth(bounds, rawPixelsPerViewPixel),
+                Height = ScreenHelper.GetHeight(bounds, rawPixelsPerViewPixel),
                 ResolutionScale = (int)Windows.Graphics.Display.DisplayInformation.GetForCurrentView().ResolutionScale
             };
             networkManager.ScreenInformation = screenInformation;
