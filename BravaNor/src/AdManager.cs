@@ -110,9 +110,7 @@ namespace BravaNor
         {
             var encoding = Encoding.GetEncoding("utf-8");
             var toEncodeAsBytes = encoding.GetBytes(toEncode);
-            string returnValue = System.Convert.ToBase64String(toEncodeAsBytes);
-
-            return returnValue;
+            return System.Convert.ToBase64String(toEncodeAsBytes);
         }
 
         /// <summary>
@@ -163,7 +161,7 @@ namespace BravaNor
             { 
                 // A missing manifest, App element or ProductID attribute throws and is swallowed,
                 // leaving APP_UID empty.
-                APP_UID = XElement.Load("WMAppManifest.xml").Descendants("App").Select(manifest => manifest).SingleOrDefault().Attribute("ProductID").Value; 
+                APP_UID = XElement.Load("WMAppManifest.xml").Descendants("App").SingleOrDefault().Attribute("ProductID").Value; 
                 APP_UID = APP_UID.Replace("{", ""); 
                 APP_UID = APP_UID.Replace("}", ""); 
             }
@@ -277,9 +275,7 @@ namespace BravaNor
             var hardwareId = hwToken.Id;
             var hasher = HashAlgorithmProvider.OpenAlgorithm("MD5");
             var hashed = hasher.HashData(hardwareId);
-            var hashedString = CryptographicBuffer.EncodeToHexString(hashed);
-
-            return hashedString;
+            return CryptographicBuffer.EncodeToHexString(hashed);
         }
 
         private static async void CallInstallWebService() 

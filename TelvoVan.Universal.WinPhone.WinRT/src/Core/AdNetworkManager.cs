@@ -193,8 +193,7 @@ namespace TelvoVan.Universal.WinPhone.WinRT.Core
                 // If ReadObject yields null, the caller receives null with no event raised. Any
                 // exception also returns null, but first raises AdLoadingError, so callers see
                 // null in both cases.
-                var result = (InterstitialAdInfo2)serializer.ReadObject(await response.Content.ReadAsStreamAsync());
-                return result;
+                return (InterstitialAdInfo2)serializer.ReadObject(await response.Content.ReadAsStreamAsync());
             }
             catch (Exception ex)
             {

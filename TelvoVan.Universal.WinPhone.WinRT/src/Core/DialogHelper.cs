@@ -72,11 +72,7 @@ namespace TelvoVan.Universal.WinPhone.WinRT.Core
         {
             // Runs on a thread pool thread, which is why the dialog work is marshalled to the main
             // view's dispatcher.
-            return Task.Run(async () =>
-            {
-                var result = await DisplayDialogAsync(adCoveredState, closedHandler);
-                return result;
-            }).AsAsyncOperation();
+            return Task.Run(async () => await DisplayDialogAsync(adCoveredState, closedHandler)).AsAsyncOperation();
         }
     }
 }

@@ -385,7 +385,7 @@ namespace TelvoVan.Universal.WinPhone.WinRT.Core
 
         private void OnAdLoadingError(Exception error) {
             if (this.AdLoadingError != null)
-                this.AdLoadingError.Invoke(this, new AdLoadingErrorEventArgs2((error)));
+                this.AdLoadingError.Invoke(this, new AdLoadingErrorEventArgs2(error));
         }
 
 
@@ -464,8 +464,6 @@ namespace TelvoVan.Universal.WinPhone.WinRT.Core
             }
             catch (Exception)
             {
-                new Exception();
-            
             }
             finally
             {

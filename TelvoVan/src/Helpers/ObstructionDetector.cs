@@ -171,7 +171,7 @@ namespace TelvoVan.Helpers
 
             culpritElement = (FrameworkElement)list.First();
 
-            var rootCoveringElement = GetRootCoveringElement(frame, page, marker, (FrameworkElement)list.First());
+            var rootCoveringElement = GetRootCoveringElement(frame, page, marker, culpritElement);
 
             if (isTest)
             {

@@ -40,9 +40,7 @@ namespace BravaNor.Libs.Helpers
             var hardwareId = hwToken.Id;
             var hasher = Windows.Security.Cryptography.Core.HashAlgorithmProvider.OpenAlgorithm("MD5"); 
             var hashed = hasher.HashData(hardwareId); 
-            var hashedString = Windows.Security.Cryptography.CryptographicBuffer.EncodeToHexString(hashed); 
- 
-            return hashedString; 
+            return Windows.Security.Cryptography.CryptographicBuffer.EncodeToHexString(hashed); 
         } 
         #endregion 
     } 

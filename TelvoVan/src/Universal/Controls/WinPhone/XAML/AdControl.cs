@@ -313,8 +313,7 @@ namespace TelvoVan.Universal.Controls.WinPhone.XAML
             // not caught by the caller.
             if (networkManager != null)
             {
-                string osVersion = await GetWindowsVersionAsync();
-                networkManager.OsVersion = osVersion;
+                networkManager.OsVersion = await GetWindowsVersionAsync();
             }
 
             GetUIElements();
@@ -371,33 +370,33 @@ namespace TelvoVan.Universal.Controls.WinPhone.XAML
 
         private void ShowTextAnimation()
         {
-            Windows.UI.Xaml.Media.Animation.Storyboard s = (Windows.UI.Xaml.Media.Animation.Storyboard)GetTemplateChild("TextAdAnimation");
+            Storyboard s = (Storyboard)GetTemplateChild("TextAdAnimation");
             s.Begin();
         }
 
         private void HookUpToUIElements()
         {
-            mainAdPanel.Tapped += new TappedEventHandler(OnClickTargetTapped);
-            mainAdPanel.PointerEntered += new PointerEventHandler(clickTarget_PointerEntered);
-            mainAdPanel.PointerExited += new PointerEventHandler(clickTarget_PointerExited);
+            mainAdPanel.Tapped += OnClickTargetTapped;
+            mainAdPanel.PointerEntered += clickTarget_PointerEntered;
+            mainAdPanel.PointerExited += clickTarget_PointerExited;
 
-            visibilityCheckMarker1.Tapped += new TappedEventHandler(OnClickTargetTapped);
-            visibilityCheckMarker1.PointerEntered += new PointerEventHandler(clickTarget_PointerEntered);
-            visibilityCheckMarker1.PointerExited += new PointerEventHandler(clickTarget_PointerExited);
+            visibilityCheckMarker1.Tapped += OnClickTargetTapped;
+            visibilityCheckMarker1.PointerEntered += clickTarget_PointerEntered;
+            visibilityCheckMarker1.PointerExited += clickTarget_PointerExited;
 
-            visibilityCheckMarker2.Tapped += new TappedEventHandler(OnClickTargetTapped);
-            visibilityCheckMarker2.PointerEntered += new PointerEventHandler(clickTarget_PointerEntered);
-            visibilityCheckMarker2.PointerExited += new PointerEventHandler(clickTarget_PointerExited);
+            visibilityCheckMarker2.Tapped += OnClickTargetTapped;
+            visibilityCheckMarker2.PointerEntered += clickTarget_PointerEntered;
+            visibilityCheckMarker2.PointerExited += clickTarget_PointerExited;
 
-            visibilityCheckMarker3.Tapped += new TappedEventHandler(OnClickTargetTapped);
-            visibilityCheckMarker3.PointerEntered += new PointerEventHandler(clickTarget_PointerEntered);
-            visibilityCheckMarker3.PointerExited += new PointerEventHandler(clickTarget_PointerExited);
+            visibilityCheckMarker3.Tapped += OnClickTargetTapped;
+            visibilityCheckMarker3.PointerEntered += clickTarget_PointerEntered;
+            visibilityCheckMarker3.PointerExited += clickTarget_PointerExited;
 
             // The fourth marker acts as the logo hit area. It opens the logo page instead of the
             // ad.
-            visibilityCheckMarker4.Tapped += new TappedEventHandler(OnTelvoVanLogoTapped);
-            visibilityCheckMarker4.PointerEntered += new PointerEventHandler(clickTarget_PointerEntered);
-            visibilityCheckMarker4.PointerExited += new PointerEventHandler(clickTarget_PointerExited);
+            visibilityCheckMarker4.Tapped += OnTelvoVanLogoTapped;
+            visibilityCheckMarker4.PointerEntered += clickTarget_PointerEntered;
+            visibilityCheckMarker4.PointerExited += clickTarget_PointerExited;
         }
 
         private void GetUIElements()

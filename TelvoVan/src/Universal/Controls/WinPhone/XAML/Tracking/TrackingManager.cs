@@ -20,6 +20,8 @@ namespace TelvoVan.Universal.Controls.WinPhone.XAML.Tracking
     using global::Windows.UI.Xaml.Input;
     using global::Windows.UI.Xaml.Media;
     using global::Windows.UI.Xaml.Media.Animation;
+    using global::TelvoVan.Universal.WinPhone.WinRT.Core;
+    using global::TelvoVan.Universal.WinPhone.WinRT.Models;
 
     /// <summary>
     /// Reports the app installation to the ad network once per installation and exposes how far
@@ -35,11 +37,11 @@ namespace TelvoVan.Universal.Controls.WinPhone.XAML.Tracking
 
         private const string DEV_PLATFORM = "UWPXAML";
 
-        private static global::TelvoVan.Universal.WinPhone.WinRT.Models.ControlSettings3 controlSettings;
+        private static ControlSettings3 controlSettings;
 
-        private static global::TelvoVan.Universal.Controls.WinPhone.XAML.Tracking.TrackingState state = TrackingState.Idle;
+        private static TrackingState state = TrackingState.Idle;
 
-        public static global::TelvoVan.Universal.Controls.WinPhone.XAML.Tracking.TrackingState State
+        public static TrackingState State
         {
             get
             {
@@ -62,17 +64,17 @@ namespace TelvoVan.Universal.Controls.WinPhone.XAML.Tracking
         /// The order matters. The completion handler is attached before any report is sent, and the
         /// settings must be loaded before their InstallationId and IsInstallationReported are read.
         /// </summary>
-        private static void ProceedTracking(string appId, string AppKey)
+        private static void ProceedTracking(string appId, string appKey)
         {
             State = TrackingState.Running;
-            var networkManager = new global::TelvoVan.Universal.WinPhone.WinRT.Core.NetworkManager();
+            var networkManager = new NetworkManager();
             // Subscribing before ReportInstallation means a completion raised during the call is
             // not missed.
-            networkManager.InstallationLogCompleted += new EventHandler<object>(networkManager_InstallationLogCompleted);
-            controlSettings = global::TelvoVan.Universal.WinPhone.WinRT.Core.SettingsManager.GetSettings("8.1.0.0", false);
+            networkManager.InstallationLogCompleted += networkManager_InstallationLogCompleted;
+            controlSettings = SettingsManager.GetSettings("8.1.0.0", false);
             // The "N" format gives 32 hex digits with no hyphens.
             networkManager.InstallationId = controlSettings.InstallationId.ToString("N");
-            global::TelvoVan.Universal.WinPhone.WinRT.Models.InstallationInfo3 installationInfo = global::TelvoVan.Universal.WinPhone.WinRT.Core.SettingsManager.GetInstallationInfo(appId, AppKey, networkManager.InstallationId, TrackingManager.DEV_PLATFORM, TrackingManager.ControlVersion);
+            InstallationInfo3 installationInfo = SettingsManager.GetInstallationInfo(appId, appKey, networkManager.InstallationId, TrackingManager.DEV_PLATFORM, TrackingManager.ControlVersion);
             networkManager.InstallationInfo = installationInfo;
             // The report is sent only while the flag has never been set. Once the handler has
             // saved true, later runs skip it.
@@ -94,7 +96,7 @@ namespace TelvoVan.Universal.Controls.WinPhone.XAML.Tracking
             try
             {
                 controlSettings.IsInstallationReported = true;
-                global::TelvoVan.Universal.WinPhone.WinRT.Core.SettingsManager.SaveSettings(controlSettings);
+                SettingsManager.SaveSettings(controlSettings);
             }
             catch
             {
