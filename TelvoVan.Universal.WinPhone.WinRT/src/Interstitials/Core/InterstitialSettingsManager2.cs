@@ -60,19 +60,19 @@ namespace TelvoVan.Universal.WinPhone.WinRT.Interstitials.Core
                 ApplicationData.Current.LocalSettings.Containers["_TelvoVan"].Values.ContainsKey("controlSettings"))
             {
                 var controlSettingsComposite = ApplicationData.Current.LocalSettings.Containers["_TelvoVan"].Values["controlSettings"] as ApplicationDataCompositeValue;
-                bool newControlSettings = false;
+                bool controlVersionNotPresent = false;
 
                 // A stored value without ControlVersion is stamped with the current version and
                 // counted as new.
                 if (controlSettingsComposite != null && !controlSettingsComposite.ContainsKey("ControlVersion"))
                 {
                     controlSettingsComposite["ControlVersion"] = controlVersion;
-                    newControlSettings = true;
+                    controlVersionNotPresent = true;
                 }
 
                 if (controlSettingsComposite != null &&
                     resetConfig && 
-                    (newControlSettings || (string)controlSettingsComposite["ControlVersion"] != controlVersion))
+                    (controlVersionNotPresent || (string)controlSettingsComposite["ControlVersion"] != controlVersion))
                 {
                     return CreateSettings(controlVersion);
                 }

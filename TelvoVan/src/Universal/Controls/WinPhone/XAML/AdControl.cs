@@ -801,8 +801,7 @@ namespace TelvoVan.Universal.Controls.WinPhone.XAML
                 this.Width = size.Width;
                 this.Height = size.Height;
                 // The clip keeps the sliding show and hide animations inside the ad bounds.
-                var clip = new Windows.UI.Xaml.Media.RectangleGeometry() { Rect = new Rect(0, 0, size.Width, size.Height) };
-                this.Clip = clip;
+                this.Clip = new Windows.UI.Xaml.Media.RectangleGeometry() { Rect = new Rect(0, 0, size.Width, size.Height) };
                 this.UpdateLayout();
 
                 var logoSize = AdSizeConverter.LogoConvert((InternalAdSize)newAdSize);

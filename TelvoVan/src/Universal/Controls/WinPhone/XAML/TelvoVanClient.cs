@@ -57,7 +57,7 @@ namespace TelvoVan.Universal.Controls.WinPhone.XAML
             //initialize network manager
             AdNetworkManager networkManager = new AdNetworkManager();
             // Screen details must be on the manager before ReportInstallation sends the log.
-            SetWPScreenInformation(ref networkManager);
+            SetWPScreenInformation(networkManager);
             networkManager.InstallationLogCompleted += networkManager_InstallationLogCompleted;
             //get settings
             controlSettings = InterstitialSettingsManager2.GetSettings("8.1.0.0", false);
@@ -89,7 +89,7 @@ namespace TelvoVan.Universal.Controls.WinPhone.XAML
             { }
         }
 
-        private static void SetWPScreenInformation(ref AdNetworkManager networkManager)
+        private static void SetWPScreenInformation(AdNetworkManager networkManager)
         {
             if (networkManager == null) return;
             // Details already present are kept, so this never overwrites them.
