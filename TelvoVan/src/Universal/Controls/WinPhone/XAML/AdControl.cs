@@ -370,8 +370,8 @@ namespace TelvoVan.Universal.Controls.WinPhone.XAML
 
         private void ShowTextAnimation()
         {
-            Storyboard s = (Storyboard)GetTemplateChild("TextAdAnimation");
-            s.Begin();
+            Storyboard textAdAnimation = (Storyboard)GetTemplateChild("TextAdAnimation");
+            textAdAnimation.Begin();
         }
 
         private void HookUpToUIElements()
@@ -1128,7 +1128,7 @@ namespace TelvoVan.Universal.Controls.WinPhone.XAML
         /// </summary>
         private void OnAdLoadingError(Exception error)
         {
-            if (CollapseOnError == true)
+            if (CollapseOnError)
             {
                 this.Visibility = Windows.UI.Xaml.Visibility.Collapsed;
             }
